@@ -60,6 +60,21 @@ public class TrainingGui : MonoBehaviour
             }
         }
     }
+    public virtual void Start()
+    {
+        // One button a case of the switch in OnGUI, in the same order.
+        toolbarContent = new object[] {
+            new GUIContent(larrowicon, "Previous creature"),
+            new GUIContent(rarrowicon, "Next creature"),
+            new GUIContent(crownicon, "Watch the champion"),
+            new GUIContent(hearticon, "Reward this creature"),
+            new GUIContent(trashicon, "Discard this creature"),
+            new GUIContent(saveicon, "Save this creature"),
+            new GUIContent(loadicon, "Load saved creatures"),
+            new GUIContent(infoicon, "Info"),
+            new GUIContent(backicon, "Back to menu")
+        };
+    }
     public virtual void OnApplicationQuit()
     {
         saveGenome();
@@ -195,8 +210,8 @@ public class TrainingGui : MonoBehaviour
                                 rs.genopool.RemoveAt((created));
                             }
 
-                            cc.killCreature(cc.activeCreature);
                         }
+                        cc.killCreature(cc.activeCreature);
                     }
                     break;
                 case 5:

@@ -4,8 +4,8 @@ using UnityEngine;
 using UnityScript.Lang;
 
 /// <summary>
-/// Drives a limb's configurable joint toward target angular velocities read from the shared static
-/// inputs array.
+/// Drives a limb's configurable joint toward target angular velocities read from its own inputs
+/// array.
 /// </summary>
 [Serializable]
 public class actuators : MonoBehaviour
@@ -28,7 +28,7 @@ public class actuators : MonoBehaviour
 
 	private float smoothness;
 
-	private int en;
+	public int en;
 
 	private float velx;
 
@@ -59,8 +59,7 @@ public class actuators : MonoBehaviour
 
 	public virtual void Update()
 	{
-		// The drive only runs while en is nonzero; nothing shown ever sets it, so it stays at its
-		// default of zero.
+		// The drive only runs while en is nonzero; selffitness.wakeup sets it.
 		if (en != 0)
 		{
 			float lowAngularXLimit = cj.lowAngularXLimit.limit;
@@ -98,10 +97,9 @@ public class actuators : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Shared by every actuator instance, so all limbs read the same input slots and links write
-	/// into this one array.
+	/// This limb's own inputs: its genome's starting values, then what its links write.
 	/// </summary>
-	public static float[] inputs = new float[] { 10f, 0f, 5f, 5f };
+	public float[] inputs = new float[] { 10f, 0f, 5f, 5f };
 
 	public static float[] oldinputs = new float[] { 5f, 5f, 5f, 5f };
 }

@@ -24,8 +24,8 @@ public class championshow : MonoBehaviour
 
     public virtual void Start()
     {
-        // Requires a scene object named "root" that carries rootscript.
-        RootController = (rootscript)GameObject.Find("root").GetComponent(typeof(rootscript));
+        // Requires a scene object named "aroot" that carries rootscript.
+        RootController = (rootscript)GameObject.Find("aroot").GetComponent(typeof(rootscript));
         IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(CurrentCreature.limbs);
         while (enumerator.MoveNext())
         {

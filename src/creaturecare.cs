@@ -163,8 +163,7 @@ public class creaturecare : MonoBehaviour
         UnityRuntimeServices.Invoke(UnityRuntimeServices.GetProperty(limbObject, "rigidbody"), "Sleep", new object[0], typeof(MonoBehaviour));
         if (limb.inputscount > 0)
         {
-            // Writes the genome's starting values into the static actuator inputs, shared across
-            // all limbs and creatures.
+            // Writes the genome's starting values into this limb's actuator inputs.
             for (int i = 0; i < limb.inputscount; i = checked(i + 1))
             {
                 object[] args = new object[]
@@ -211,7 +210,7 @@ public class creaturecare : MonoBehaviour
                 link.input = limbSensors.outputs;
             }
             object outputDomain = UnityRuntimeServices.GetProperty(genomeLink, "outputdomain");
-            // Domain 0 writes into a neuron's inputs; domain 1 writes into the static actuator
+            // Domain 0 writes into a neuron's inputs; domain 1 writes into this limb's actuator
             // inputs.
             if (RuntimeServices.EqualityOperator(outputDomain, 0))
             {
@@ -219,7 +218,7 @@ public class creaturecare : MonoBehaviour
             }
             else if (RuntimeServices.EqualityOperator(outputDomain, 1))
             {
-                link.output = actuators.inputs;
+                link.output = limbActuators.inputs;
             }
             links.Add(link);
         }
@@ -330,6 +329,8 @@ public class creaturecare : MonoBehaviour
         {
             object value = enumerator2.Current;
             rLink link = new rLink();
+            link.inputi = RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(value, "inputi"));
+            link.outputi = RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(value, "outputi"));
             link.input = (float[])RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(creature.NeuralNet.neurons[RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(value, "inputn"))], "outputs"), typeof(float[]));
             UnityRuntimeServices.Update(enumerator2, value);
             link.output = (float[])RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(creature.NeuralNet.neurons[RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(value, "outputn"))], "inputs"), typeof(float[]));
@@ -373,7 +374,7 @@ public class creaturecare : MonoBehaviour
             RuntimeServices.SetProperty(RuntimeServices.Invoke(brain, "GetComponent", new object[]
             {
                 typeof(selffitness)
-            }), "c", creature);
+            }), "Organism", creature);
             result = creature;
         }
         return result;
@@ -413,7 +414,7 @@ public class creaturecare : MonoBehaviour
         if ((UnityEngine.Object)body != (UnityEngine.Object)null)
         {
             selffitness fitnessScript = (selffitness)RuntimeServices.Coerce(body.GetComponent("selffitness"), typeof(selffitness));
-            Creature c = fitnessScript.c;
+            Creature c = fitnessScript.Organism;
             killCreature(c);
         }
     }
@@ -426,6 +427,23 @@ public class creaturecare : MonoBehaviour
         for (int j = 100; (UnityEngine.Object)body != (UnityEngine.Object)null || j > 1; j = checked(j - 1))
         {
             killOne();
+        }
+    }
+
+    public int creaturescnt
+    {
+        get { return livingAr.length; }
+    }
+
+    /// <summary>
+    /// Spawns one creature from a new random genome at this object's position.
+    /// </summary>
+    public virtual void addCreatureScreen()
+    {
+        object creature = addCreature(base.transform.position, base.transform.rotation, GenomeEvolver.generateGenome(0, 0), rootscript.evaltime);
+        if (!RuntimeServices.EqualityOperator(creature, 0))
+        {
+            livingAr.Add(creature);
         }
     }
 

@@ -55,6 +55,30 @@ public class libraryBrowse : MonoBehaviour
         activeCreature = ((Creature)RuntimeServices.Coerce(response, typeof(Creature)));
         return ((Creature)RuntimeServices.Coerce(response, typeof(Creature)));
     }
+    /// <summary>
+    /// Loads the library and shows its first creature; chosen has a spare slot past the pool.
+    /// </summary>
+    public virtual void Start()
+    {
+        // One button a case of the switch in OnGUI, in the same order.
+        toolbarContent = new object[] {
+            new GUIContent(larrowicon, "Previous creature"),
+            new GUIContent(rarrowicon, "Next creature"),
+            new GUIContent(puticon, "Mark for evolution"),
+            new GUIContent(evolicon, "Evolve the marked"),
+            new GUIContent(trashicon, "Delete this creature"),
+            new GUIContent(saveicon, "Save the library"),
+            new GUIContent(loadicon, "Load the library"),
+            new GUIContent(infoicon, "Info"),
+            new GUIContent(backicon, "Back to menu")
+        };
+        genopool = GenomeSaver.loadGenome();
+        chosen = new bool[checked(genopool.length + 1)];
+        if (genopool.length > 0)
+        {
+            addC();
+        }
+    }
     public virtual void OnGUI()
     {
         int buttonSize;

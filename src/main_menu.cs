@@ -46,6 +46,34 @@ public class main_menu : MonoBehaviour
         }), typeof(MonoBehaviour));
         return prop;
     }
+    /// <summary>
+    /// Keeps the settings object alive into the training and library scenes.
+    /// </summary>
+    public virtual void Awake()
+    {
+        DontDestroyOnLoad(gameObject);
+        skins = new object[] { skin1icon, skin2icon, skin3icon };
+    }
+    /// <summary>
+    /// Reads back what saveSettings stored.
+    /// </summary>
+    public virtual void Start()
+    {
+        if (PlayerPrefs.HasKey("gsize"))
+        {
+            enableTopo = IntToBool(PlayerPrefs.GetInt("topo"));
+            enableGenerations = IntToBool(PlayerPrefs.GetInt("gene"));
+            genopoolsize = PlayerPrefs.GetInt("gsize");
+            evaltime = PlayerPrefs.GetInt("evaltime");
+            maxpopulationtotal = PlayerPrefs.GetInt("maxpop");
+            defineLegs = IntToBool(PlayerPrefs.GetInt("dlegs"));
+            legs = PlayerPrefs.GetInt("legs");
+            legParts = PlayerPrefs.GetInt("legParts");
+            fitnessType = PlayerPrefs.GetInt("fitnessType");
+            cont = IntToBool(PlayerPrefs.GetInt("cont"));
+            activeSkin = PlayerPrefs.GetInt("skin");
+        }
+    }
     public virtual void saveSettings()
     {
         PlayerPrefs.SetInt("topo", BoolToInt(enableTopo));

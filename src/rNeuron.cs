@@ -18,7 +18,6 @@ public class rNeuron  {
 		}
 	}
 	public virtual float evaluate() {
-		ntype = 16;
 		switch (ntype) {
 			case 0:
 				outputs[0] = (inputs[0] + inputs[1]);
