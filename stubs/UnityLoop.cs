@@ -29,6 +29,7 @@ namespace UnityEngine
         internal static string pendingLevel;
         internal static string levelName = string.Empty;
         internal static float levelLoadTime;
+        internal static long frameCount;
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
         public static bool Quit { get; private set; }
@@ -116,6 +117,7 @@ namespace UnityEngine
             foreach (Object o in destroyQueue.ToList()) DestroyNow(o);
             destroyQueue.Clear();
             Time.time += Time.deltaTime;
+            frameCount++;
             if (pendingLevel != null)
             {
                 string level = pendingLevel;
@@ -173,12 +175,14 @@ namespace UnityEngine
             {
                 if (c.done || c.owner.destroyed) { routines.Remove(c); continue; }
                 if (c.waitingFor is Coroutine inner && !inner.done) continue;
+                if (!endOfFrame && c.startFrame == frameCount) continue;
                 if ((c.waitingFor is WaitForEndOfFrame) == endOfFrame) Step(c);
             }
         }
 
         // Runs a coroutine to its next yield: WaitForEndOfFrame waits for the frame's end, a nested
-        // routine or Coroutine for its end, anything else (null, WWW) for the next frame.
+        // routine or Coroutine for its end, anything else (null, WWW) for the next frame (so a
+        // routine started in this frame goes on in the next).
         internal static void Step(Coroutine c)
         {
             try

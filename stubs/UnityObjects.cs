@@ -212,6 +212,7 @@ namespace UnityEngine
         internal readonly Stack<IEnumerator> frames = new Stack<IEnumerator>();
         internal MonoBehaviour owner;
         internal object waitingFor;
+        internal long startFrame = Engine.frameCount;
         internal bool done;
     }
 
@@ -292,7 +293,6 @@ namespace UnityEngine
         public Vector3 eulerAngles
         {
             get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
         }
 
         public Vector3 forward { get { return rotation * Vector3.forward; } }

@@ -17,6 +17,7 @@ static class Game
         Prefs = Path.Combine(Path.GetTempPath(), "creatures-" + Guid.NewGuid() + ".txt");
         Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", Prefs);
         UnityEngine.Random.InitState(seed);
+        main_menu.menucontext = "start";
         Player.Start();
     }
 
@@ -24,7 +25,6 @@ static class Game
     public static void Train(bool generations = true, int fitness = 0, bool cont = false, int seed = 1)
     {
         Start(seed);
-        main_menu.menucontext = "start";
         main_menu.cont = cont;
         main_menu.enableGenerations = generations;
         main_menu.enableTopo = true;
@@ -61,6 +61,11 @@ static class Game
     static void Bounded(Action run)
     {
         Assert.True(Task.Run(run).Wait(TimeSpan.FromMinutes(2)), "the game hung");
+    }
+
+    public static void Do(params string[] commands)
+    {
+        foreach (string command in commands) Player.Command(command);
     }
 
     public static string Output(Action run)
