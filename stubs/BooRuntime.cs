@@ -29,7 +29,7 @@ namespace Boo.Lang.Runtime
 
         static bool IsNumber(object o)
         {
-            return o is int || o is float || o is double || o is long || o is short || o is byte || o is uint || o is ulong || o is decimal || o is sbyte || o is ushort;
+            return o is int || o is float || o is double || o is short || o is byte;
         }
 
         public static bool ToBool(object value)
@@ -68,22 +68,11 @@ namespace Boo.Lang.Runtime
         {
             if (IsNumber(lhs) && IsNumber(rhs))
             {
-                if (lhs is double || rhs is double || lhs is float || rhs is float || lhs is decimal || rhs is decimal)
+                if (lhs is double || rhs is double || lhs is float || rhs is float)
                 {
                     double a = Convert.ToDouble(lhs), b = Convert.ToDouble(rhs);
                     object r = Arithmetic(operatorName, a, b);
                     return r is double d && !(lhs is double || rhs is double) ? (object)(float)d : r;
-                }
-                if (lhs is long || rhs is long || lhs is ulong || rhs is ulong || lhs is uint || rhs is uint)
-                {
-                    long a = Convert.ToInt64(lhs), b = Convert.ToInt64(rhs);
-                    switch (operatorName)
-                    {
-                        case "op_Division": return a / b;
-                        default:
-                            object r = Arithmetic(operatorName, a, b);
-                            return r is double d ? (object)(long)d : r;
-                    }
                 }
                 int x = Convert.ToInt32(lhs), y = Convert.ToInt32(rhs);
                 switch (operatorName)

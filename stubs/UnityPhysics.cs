@@ -163,7 +163,7 @@ namespace UnityEngine
                 if (message == null) continue;
                 foreach (MonoBehaviour m in b.gameObject.components.OfType<MonoBehaviour>().ToList()) Engine.Send(m, message, hit);
             }
-            foreach (Rigidbody gone in touching.Where(b => b.destroyed).ToList()) { touching.Remove(gone); lastPosition.Remove(gone); }
+            touching.RemoveWhere(b => b.destroyed);
             foreach (Rigidbody gone in lastPosition.Keys.Where(b => b.destroyed).ToList()) lastPosition.Remove(gone);
         }
     }

@@ -37,6 +37,11 @@ namespace UnityEngine
         static void Set(string key, string value)
         {
             Data[key] = value;
+            Save();
+        }
+
+        static void Save()
+        {
             File.WriteAllLines(loadedPath, prefs.Select(p => p.Key + "\t" + p.Value));
         }
 
@@ -52,7 +57,7 @@ namespace UnityEngine
 
         public static void DeleteKey(string key)
         {
-            if (Data.Remove(key)) File.WriteAllLines(loadedPath, prefs.Select(p => p.Key + "\t" + p.Value));
+            if (Data.Remove(key)) Save();
         }
     }
 
