@@ -82,7 +82,7 @@ namespace UnityEngine
 
         static IEnumerable<MonoBehaviour> Behaviours()
         {
-            return objects.Where(o => !o.destroyed).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
+            return Objects.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
         }
 
         public static void Run(float seconds)
