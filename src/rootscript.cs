@@ -185,8 +185,8 @@ public class rootscript : MonoBehaviour {
     /// <summary>
     /// Adds one mutant to targetpool with probability 0.75, otherwise one or two crossover
     /// children. A parent is accepted when fitness*random exceeds minfitness/2, so fitter genomes
-    /// win more often. The loop never ends if no genome can pass, for example when all fitness
-    /// values are 0 or below and minfitness is 0.
+    /// win more often. When no genome can pass, for example when all fitness values are 0 or below
+    /// and minfitness is 0, the parents are drawn at random.
     /// </summary>
     public  virtual IEnumerator newOffsprings(object sourcepool, object targetpool) {
         yield return null;
@@ -196,14 +196,15 @@ public class rootscript : MonoBehaviour {
         int go2 = 0;
         int i = 0;
         if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", UnityRuntimeServices.GetProperty(sourcepool, "length"), 0))) {
+            bool nonepass = RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_LessThanOrEqual", fitnesslimits(sourcepool)[1], minfitness / 2));
             while (go1 == 0 || go2 == 0) {
                 i = Random.Range(0, RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(sourcepool, "length")));
-                if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", RuntimeServices.InvokeBinaryOperator("op_Multiply", UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(sourcepool, string.Empty, new object[]{i}), "fitness"), Random.value), minfitness / 2))) {
+                if (nonepass || RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", RuntimeServices.InvokeBinaryOperator("op_Multiply", UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(sourcepool, string.Empty, new object[]{i}), "fitness"), Random.value), minfitness / 2))) {
                     genome1 = ((Genome)(RuntimeServices.Coerce(RuntimeServices.GetSlice(sourcepool, string.Empty, new object[]{i}), typeof(Genome))));
                     go1 = 1;
                 }
                 i = Random.Range(0, RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(sourcepool, "length")));
-                if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", RuntimeServices.InvokeBinaryOperator("op_Multiply", UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(sourcepool, string.Empty, new object[]{i}), "fitness"), Random.value), minfitness / 2))) {
+                if (nonepass || RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", RuntimeServices.InvokeBinaryOperator("op_Multiply", UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(sourcepool, string.Empty, new object[]{i}), "fitness"), Random.value), minfitness / 2))) {
                     genome2 = ((Genome)(RuntimeServices.Coerce(RuntimeServices.GetSlice(sourcepool, string.Empty, new object[]{i}), typeof(Genome))));
                     go2 = 1;
                 }

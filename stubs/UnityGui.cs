@@ -102,10 +102,9 @@ namespace UnityEngine
         static int Items(string kind, int selected, string[] texts, Texture[] images, string[] tips)
         {
             for (int i = 0; i < texts.Length; i++)
-            {
                 if (Hit(texts[i], images[i], tips[i])) selected = i;
+            for (int i = 0; i < texts.Length; i++)
                 drawn.Add(kind + " " + (images[i] == null ? "" : Name(images[i]) + " ") + "\"" + (texts[i] + tips[i]) + "\"" + (i == selected ? " selected" : ""));
-            }
             return selected;
         }
 

@@ -18,7 +18,7 @@ public class ScreenTests
         Assert.True(Shown("box \"Training settings\""));
         Game.Do("key escape", "click skin3icon");
         Assert.Equal(("start", 2), (main_menu.menucontext, main_menu.activeSkin));
-        Assert.True(Shown("grid [skin3icon] \"\" selected"));
+        Assert.Equal("grid [skin3icon] \"\" selected", Assert.Single(GUI.Drawn, line => line.EndsWith("selected")));
         Game.Do("key escape");
         Assert.True(Engine.Quit);
         Game.Start();
@@ -188,6 +188,17 @@ public class ScreenTests
         rootscript rs = Game.Root<rootscript>();
         Assert.True(Game.RunUntil(() => rs.generations > 0, 10));
         Assert.All(rs.fresh.Cast<Genome>(), g => Assert.True(g.mutations + g.crossovers > 0 && g.limbs.length == 1));
+    }
+
+    [Fact]
+    public void UnscoredLibraryCreatureIsBred()
+    {
+        Game.Start();
+        GenomeSaver.saveSingle(GenomeEvolver.fromSGenome(Game.Walker));
+        main_menu.enableGenerations = true;
+        Game.Do("click Browse library", "wait 0.02", "click Evolve the marked");
+        rootscript rs = Game.Root<rootscript>();
+        Assert.True(Game.RunUntil(() => rs.fresh.Cast<Genome>().Any(g => g.mutations + g.crossovers > 0), 1));
     }
 
     [Fact]
