@@ -171,7 +171,7 @@ public partial class GenomeEvolver : MonoBehaviour, UnityScript.Scripting.IEvalu
     }
     public static void NewRandomLinkBrain(object b, object flinks){
         if(Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_GreaterThan", UnityScript.Lang.UnityRuntimeServices.GetProperty(flinks, "length"), 0))){
-            int index = UnityEngine.Random.Range(0, Boo.Lang.Runtime.RuntimeServices.UnboxInt32(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Subtraction", UnityScript.Lang.UnityRuntimeServices.GetProperty(flinks, "length"), 1)));
+            int index = UnityEngine.Random.Range(0, Boo.Lang.Runtime.RuntimeServices.UnboxInt32(UnityScript.Lang.UnityRuntimeServices.GetProperty(flinks, "length")));
             object s_input = Boo.Lang.Runtime.RuntimeServices.GetSlice(flinks, string.Empty, new object[] {index});
             if((Boo.Lang.Runtime.RuntimeServices.EqualityOperator(((object)Boo.Lang.Runtime.RuntimeServices.GetSlice(((object)Boo.Lang.Runtime.RuntimeServices.GetSlice(b, "neurons", new object[] {Boo.Lang.Runtime.RuntimeServices.GetSlice(s_input, string.Empty, new object[] {1})})), "inputsocc", new object[] {Boo.Lang.Runtime.RuntimeServices.GetSlice(s_input, string.Empty, new object[] {2})})), 0))){
                 GenomeLink link = new GenomeLink();
@@ -206,8 +206,8 @@ public partial class GenomeEvolver : MonoBehaviour, UnityScript.Scripting.IEvalu
     }
     public static void NewRandomLinkLimb(object b, object inputs, object outputs, object limb){
         if((Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_GreaterThan", UnityScript.Lang.UnityRuntimeServices.GetProperty(inputs, "length"), 0))) && (Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_GreaterThan", UnityScript.Lang.UnityRuntimeServices.GetProperty(outputs, "length"), 0)))){
-            int inputindex = UnityEngine.Random.Range(0, Boo.Lang.Runtime.RuntimeServices.UnboxInt32(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Subtraction", UnityScript.Lang.UnityRuntimeServices.GetProperty(inputs, "length"), 1)));
-            int outputindex = UnityEngine.Random.Range(0, Boo.Lang.Runtime.RuntimeServices.UnboxInt32(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Subtraction", UnityScript.Lang.UnityRuntimeServices.GetProperty(outputs, "length"), 1)));
+            int inputindex = UnityEngine.Random.Range(0, Boo.Lang.Runtime.RuntimeServices.UnboxInt32(UnityScript.Lang.UnityRuntimeServices.GetProperty(inputs, "length")));
+            int outputindex = UnityEngine.Random.Range(0, Boo.Lang.Runtime.RuntimeServices.UnboxInt32(UnityScript.Lang.UnityRuntimeServices.GetProperty(outputs, "length")));
             object sinput = Boo.Lang.Runtime.RuntimeServices.GetSlice(inputs, string.Empty, new object[] {inputindex});
             object soutput = Boo.Lang.Runtime.RuntimeServices.GetSlice(outputs, string.Empty, new object[] {outputindex});
             if((Boo.Lang.Runtime.RuntimeServices.EqualityOperator(((object)Boo.Lang.Runtime.RuntimeServices.GetSlice(((object)Boo.Lang.Runtime.RuntimeServices.GetSlice(sinput, string.Empty, new object[] {3})), "inputsocc", new object[] {Boo.Lang.Runtime.RuntimeServices.GetSlice(sinput, string.Empty, new object[] {2})})), 0))) {
@@ -445,6 +445,7 @@ public partial class GenomeEvolver : MonoBehaviour, UnityScript.Scripting.IEvalu
                     UnityScript.Lang.UnityRuntimeServices.Invoke(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(limb, "par"), "limbs"), "RemoveAt", new object[]{((int)(i))}, typeof(UnityEngine.MonoBehaviour));
                     object jb = UnityScript.Lang.UnityRuntimeServices.Invoke(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(limb, "par"), "limbs"), "Concat", new object[]{UnityScript.Lang.UnityRuntimeServices.GetProperty(limb, "limbs")}, typeof(UnityEngine.MonoBehaviour));
                     object parent = UnityScript.Lang.UnityRuntimeServices.GetProperty(limb, "par");
+                    foreach (GenomeLimb child in (Array)UnityScript.Lang.UnityRuntimeServices.GetProperty(limb, "limbs")) child.par = (GenomeLimb)parent;
                     Boo.Lang.Runtime.RuntimeServices.SetProperty(parent, "limbs", jb);
                     UnityScript.Lang.UnityRuntimeServices.PropagateValueTypeChanges(new UnityScript.Lang.UnityRuntimeServices.ValueTypeChange[]{new UnityScript.Lang.UnityRuntimeServices.MemberValueTypeChange(limb, "par", parent)});
                 }
@@ -505,7 +506,7 @@ public partial class GenomeEvolver : MonoBehaviour, UnityScript.Scripting.IEvalu
                 context.mprob = context.prob;
                 if(context.limbs.length > MAXLIMBS / 1.5f) context.mprob = Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Multiply", context.prob, 2);
                 if(context.limbs.length > MAXLIMBS) context.mprob = Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Multiply", context.prob, 4);
-                if(Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_LessThan", UnityEngine.Random.value, Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Division", context.mprob, context.limbs.length)))) removeLimb(context.genome, context.limb);
+                if(Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_LessThan", UnityEngine.Random.value, Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Division", context.mprob, context.limbs.length)))) { removeLimb(context.genome, context.limb); context.limbs.RemoveAt(context.limbIndex); continue; }
                 if(Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_LessThan", UnityEngine.Random.value, Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Division", Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Multiply", context.prob, 3), context.limbs.length)))) {
                     context.limbSource = context.limb.toString();
                     context.limbData = ((object[])(Boo.Lang.Runtime.RuntimeServices.Coerce(UnityScript.Scripting.Evaluator.Eval((UnityScript.Scripting.EvaluationContext)context, context.limbSource), typeof(object[]))));
@@ -658,11 +659,14 @@ public partial class GenomeEvolver : MonoBehaviour, UnityScript.Scripting.IEvalu
         Genome genome2 = ((Genome)(Boo.Lang.Runtime.RuntimeServices.Coerce(copyGenome(genomeb), typeof(Genome))));
         genome1.fitness = 0;
         genome1.tests = 0;
+        genome2.fitness = 0;
+        genome2.tests = 0;
         genome1.crossovers = genome1.crossovers + 1;
         genome2.crossovers = genome2.crossovers + 1;
         genome1.generations = genome1.generations + 1;
+        genome2.generations = genome2.generations + 1;
         float typecr = 0.5f;
-        if(!Boo.Lang.Runtime.RuntimeServices.ToBool(topoenabled)) typecr = 0;
+        if(!Boo.Lang.Runtime.RuntimeServices.ToBool(topoenabled) || getLimbsAll(genome2).length < 2) typecr = 0;
         Array offsprings = null;
         if(UnityEngine.Random.value < typecr){ 
             limbCrossover(genome1, genome2);

@@ -32,11 +32,16 @@ public class libraryBrowse : MonoBehaviour
     public int Index;
     /// <summary>
     /// Spawns the genome at cspect high above the origin; a 0 response drops that genome and
-    /// retries on the next.
+    /// retries on the next. An empty pool spawns nothing and puts cspect back at 0.
     /// </summary>
     public virtual Creature addC()
     {
         object response;
+        if (genopool.length == 0)
+        {
+            cspect = 0;
+            return activeCreature;
+        }
         response = CreatureCare.addCreature(new Vector3((float)0, (float)150, (float)0), Quaternion.identity, ((Genome)RuntimeServices.Coerce(genopool[cspect], typeof(Genome))), 10000);
         if (RuntimeServices.EqualityOperator(response, 0))
         {
@@ -199,8 +204,9 @@ public class libraryBrowse : MonoBehaviour
                     CreatureCare.killCreature(activeCreature);
                 }
 
-                // Loading replaces the whole library, but chosen keeps its old marks and length.
+                // Loading replaces the whole library, so the old marks go with it.
                 genopool = GenomeSaver.loadGenome();
+                chosen = new bool[checked(genopool.length + 1)];
                 addC();
                 break;
             default:

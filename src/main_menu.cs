@@ -208,8 +208,8 @@ public class main_menu : MonoBehaviour
                 startTraining();
             }
         }
-        // Escape quits from the start screen and otherwise returns to it.
-        if ((Input.GetKey("escape") && Application.loadedLevelName == "menu"))
+        // Escape quits from the start screen and otherwise returns to it, once a press.
+        if ((Input.GetKeyDown("escape") && Application.loadedLevelName == "menu"))
         {
             if (menucontext == "start")
             {

@@ -47,9 +47,9 @@ public class playstage : MonoBehaviour {
         Debug.Log(b);
         if (RuntimeServices.EqualityOperator(b, 0)) {
             // After the removal cspect may already point one past the end; the check below resets
-            // it to 0 when cspect exceeds length-2.
+            // it to 0 then.
             genopool.RemoveAt(cspect) ;
-            if (cspect > (genopool.length - 2)) {
+            if (cspect > (genopool.length - 1)) {
                 cspect = 0 ;
             }
             return addC(a) ;
@@ -87,7 +87,7 @@ public class playstage : MonoBehaviour {
                 // cspect goes 0, 1, 2, 0.
                 cspect += 1;
 				if(cspect > genopool.length-1) cspect = 0 ;
-				addC(genopool[cspect]);
+				addC(transform);
             }
 
         }else{

@@ -99,14 +99,14 @@ public class rootscript : MonoBehaviour {
     }
 
     /// <summary>
-    /// Spawns at most one creature per call from the head of fresh. Note that every call appends
-    /// all tx*ty slots to trainingslots again, so the list keeps growing while tslot only walks the
-    /// first tx*ty entries.
+    /// Spawns at most one creature per call from the head of fresh. The first call lays the tx*ty
+    /// slots out in trainingslots, and tslot walks them.
     /// </summary>
     public  new virtual void addPool() {
         int a = 0;
         int b = 0;
         Vector3 i;
+        if (trainingslots.length == 0)
         for (a = 0; a < tx; a++) {
             for (b = 0; b < ty; b++) {
                 // Centres the grid on the origin. With tx=11 and tsize=28, a runs 0..10 and x runs
@@ -120,9 +120,9 @@ public class rootscript : MonoBehaviour {
             if (fresh.length > 0) {
                 Genome w = null;
                 w = ((Genome)(RuntimeServices.Coerce(fresh.Shift(), typeof(Genome))));
-                object v = trainingslots[tslot];
-                // Jitters the slot by up to ±5 on x and z. Because v is a boxed Vector3, the
-                // change stays in the stored slot and the offsets add up over reuse.
+                object v = (Vector3)trainingslots[tslot];
+                // Jitters a copy of the slot by up to ±5 on x and z, so the stored slot stays on
+                // the grid.
                 RuntimeServices.SetProperty(v, "x", RuntimeServices.InvokeBinaryOperator("op_Addition", UnityRuntimeServices.GetProperty(v, "x"), ((Random.value - 0.5f) * 10)));
                 RuntimeServices.SetProperty(v, "z", RuntimeServices.InvokeBinaryOperator("op_Addition", UnityRuntimeServices.GetProperty(v, "z"), ((Random.value - 0.5f) * 10)));
                 tslot++;
@@ -343,11 +343,10 @@ public class rootscript : MonoBehaviour {
             Array l = fitnesslimits(genopool);
             Array lz = fitnesslimits(championpool);
             // A random champion comes back when the champion pool's best is more than twice this
-            // generation's best, or at a 20% chance. Random.Range with an int upper bound leaves
-            // that bound out, so the last champion is never picked.
+            // generation's best, or at a 20% chance.
             if (championpool.length > 0 && (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", lz[1], RuntimeServices.InvokeBinaryOperator("op_Multiply", l[1], 2))) || !(Random.value <= 0.8f))) {
                 Debug.Log("adding from champion pool");
-                genopool.Add(championpool[Random.Range(0, championpool.length - 1)]);
+                genopool.Add(championpool[Random.Range(0, championpool.length)]);
             }
             if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", l[1], 0))) {
                 championpool.Add(l[3]);

@@ -160,9 +160,9 @@ public class selffitness : MonoBehaviour
     	
     	var i = 0;
     	for(; i<sensInputs.length; i = i + 1)
-    		noTouchGroundFitness = noTouchGroundFitness + (1-((float[])sensInputs[i])[0]);
+    		noTouchGroundFitnessAccum = noTouchGroundFitnessAccum + (1-((float[])sensInputs[i])[0]);
     	noTouchGroundFitnessAccum = noTouchGroundFitnessAccum + (1-((float[])sensInputs[0])[0])*3;
-    	noTouchGroundFitness = noTouchGroundFitness / (evalsteps * sensInputs.length);
+    	noTouchGroundFitness = noTouchGroundFitnessAccum / (evalsteps * sensInputs.length);
     	
    		if (targetFitness < 0) targetFitness = 0;
    		

@@ -270,19 +270,21 @@ namespace UnityEngine
     // Keys and axes that the host sets hold for one frame.
     public static class Input
     {
-        static readonly HashSet<string> keys = new HashSet<string>();
+        static HashSet<string> keys = new HashSet<string>(), lastKeys = new HashSet<string>();
         static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
         public static void SetKey(string name) { keys.Add(name); }
         public static void SetAxis(string name, float value) { axes[name] = value; }
 
+        // A key set in two frames in a row is held, not pressed again.
         internal static void Clear()
         {
-            keys.Clear();
+            lastKeys = keys;
+            keys = new HashSet<string>();
             axes.Clear();
         }
 
-        public static bool GetKey(string name) { return keys.Contains(name); }
+        public static bool GetKeyDown(string name) { return keys.Contains(name) && !lastKeys.Contains(name); }
 
         public static float GetAxis(string axisName)
         {

@@ -144,7 +144,12 @@ public class ComponentTests
         Game.Output(() => Engine.Frame());
         Assert.Equal(1, stage.Creatures.creaturescnt);
         stage.activeCreature = (Creature)stage.Creatures.livingAr[0];
+        stage.saveicon = new Texture2D(1, 1) { name = "saveicon" };
+        stage.genopool = new UnityScript.Lang.Array(new[] { GenomeEvolver.fromSGenome(Game.Walker), GenomeEvolver.fromSGenome(Game.Walker) });
         Engine.Frame();
+        GUI.Click("saveicon");
+        Game.Output(() => Engine.Frame());
+        Assert.Same(stage.genopool[1], stage.activeCreature.genome);
         Assert.Contains("button [infoicon]", GUI.Drawn);
         GUI.Click("infoicon");
         Engine.Frame();

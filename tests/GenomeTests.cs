@@ -25,7 +25,9 @@ public class GenomeTests
     public void MutationAndCrossoverGiveGenomesThatReadBack()
     {
         Genome a = Random(2), b = Random(3);
-        a.fitness = 4;
+        Genome rootOnly = GenomeEvolver.fromSGenome("[0,0,0,0,0,0,[[0,[],[],7,0,[5,5,5,5.00001],[0,0,0,0],[0,-0.5,0],0,[1.2,1.2,1.2],0,0,0]],[],[]]");
+        a.fitness = b.fitness = 4;
+        b.tests = 2;
         for (int i = 0; i < 10; i++)
         {
             Genome m = (Genome)GenomeEvolver.mutate(a, true);
@@ -34,9 +36,10 @@ public class GenomeTests
             Array children = GenomeEvolver.crossover(a, b, true);
             foreach (Genome c in children)
             {
-                Assert.Equal(1, c.crossovers);
+                Assert.Equal((1, 1, 0f, 0), (c.crossovers, c.generations, c.fitness, c.tests));
                 Assert.Equal(c.toString(), GenomeEvolver.fromSGenome(c.toString()).toString());
             }
+            Assert.NotEmpty(GenomeEvolver.crossover(a, rootOnly, true));
         }
         Assert.Equal(0, a.mutations + a.crossovers);
     }

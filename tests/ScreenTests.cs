@@ -16,7 +16,8 @@ public class ScreenTests
         Game.Start();
         Game.Do("click Tweak training", "wait 0.02");
         Assert.True(Shown("box \"Training settings\""));
-        Game.Do("key escape", "click skin3icon");
+        Game.Do("key escape", "key escape", "click skin3icon");
+        Assert.False(Engine.Quit);
         Assert.Equal(("start", 2), (main_menu.menucontext, main_menu.activeSkin));
         Assert.Equal("grid [skin3icon] \"\" selected", Assert.Single(GUI.Drawn, line => line.EndsWith("selected")));
         Game.Do("key escape");
@@ -199,6 +200,20 @@ public class ScreenTests
         Game.Do("click Browse library", "wait 0.02", "click Evolve the marked");
         rootscript rs = Game.Root<rootscript>();
         Assert.True(Game.RunUntil(() => rs.fresh.Cast<Genome>().Any(g => g.mutations + g.crossovers > 0), 1));
+    }
+
+    [Fact]
+    public void ReloadedLibraryDropsOldMarksAndEmptiedLibraryGoesBack()
+    {
+        Game.Start();
+        for (int i = 1; i <= 2; i++) GenomeSaver.saveSingle(GenomeEvolver.fromSGenome("[" + i + Game.Walker.Substring(2)));
+        Game.Do("click Browse library", "wait 0.02", "click Next creature", "click Mark for evolution", "click Previous creature",
+            "click Delete this creature", "click Load the library", "wait 0.02");
+        libraryBrowse library = Game.Root<libraryBrowse>();
+        Assert.Equal((2, 1f), (library.genopool.length, library.activeCreature.genome.fitness));
+        Assert.False(Shown("texture [checkicon]"));
+        Game.Do("click Delete this creature", "click Delete this creature", "click Previous creature", "click Back to menu", "wait 0.02");
+        Assert.Equal("menu", Application.loadedLevelName);
     }
 
     [Fact]
