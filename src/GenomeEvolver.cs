@@ -6,7 +6,7 @@ using UnityScript.Lang;
 [System.Serializable]
 public partial class GenomeEvolver : MonoBehaviour, UnityScript.Scripting.IEvaluationDomainProvider
 {
-    private UnityScript.Scripting.EvaluationDomain ae;
+    private UnityScript.Scripting.EvaluationDomain evaluationDomain;
     public static int BRAINCYCLES = 1;
     public static int MAXLIMBS = 15;
     public static int MAXNEURONSBRAIN = 50;
@@ -169,13 +169,13 @@ public partial class GenomeEvolver : MonoBehaviour, UnityScript.Scripting.IEvalu
         }
         return outputs;
     }
-    public static void NewRandomLinkBrain(object b, object flinks){
-        if(Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_GreaterThan", UnityScript.Lang.UnityRuntimeServices.GetProperty(flinks, "length"), 0))){
-            int index = UnityEngine.Random.Range(0, Boo.Lang.Runtime.RuntimeServices.UnboxInt32(UnityScript.Lang.UnityRuntimeServices.GetProperty(flinks, "length")));
-            object s_input = Boo.Lang.Runtime.RuntimeServices.GetSlice(flinks, string.Empty, new object[] {index});
-            if((Boo.Lang.Runtime.RuntimeServices.EqualityOperator(((object)Boo.Lang.Runtime.RuntimeServices.GetSlice(((object)Boo.Lang.Runtime.RuntimeServices.GetSlice(b, "neurons", new object[] {Boo.Lang.Runtime.RuntimeServices.GetSlice(s_input, string.Empty, new object[] {1})})), "inputsocc", new object[] {Boo.Lang.Runtime.RuntimeServices.GetSlice(s_input, string.Empty, new object[] {2})})), 0))){
+    public static void NewRandomLinkBrain(object genome, object freeinputs){
+        if(Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_GreaterThan", UnityScript.Lang.UnityRuntimeServices.GetProperty(freeinputs, "length"), 0))){
+            int index = UnityEngine.Random.Range(0, Boo.Lang.Runtime.RuntimeServices.UnboxInt32(UnityScript.Lang.UnityRuntimeServices.GetProperty(freeinputs, "length")));
+            object s_input = Boo.Lang.Runtime.RuntimeServices.GetSlice(freeinputs, string.Empty, new object[] {index});
+            if((Boo.Lang.Runtime.RuntimeServices.EqualityOperator(((object)Boo.Lang.Runtime.RuntimeServices.GetSlice(((object)Boo.Lang.Runtime.RuntimeServices.GetSlice(genome, "neurons", new object[] {Boo.Lang.Runtime.RuntimeServices.GetSlice(s_input, string.Empty, new object[] {1})})), "inputsocc", new object[] {Boo.Lang.Runtime.RuntimeServices.GetSlice(s_input, string.Empty, new object[] {2})})), 0))){
                 GenomeLink link = new GenomeLink();
-                int neuron0index = UnityEngine.Random.Range(0, Boo.Lang.Runtime.RuntimeServices.UnboxInt32(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(b, "neurons"), "length")));
+                int neuron0index = UnityEngine.Random.Range(0, Boo.Lang.Runtime.RuntimeServices.UnboxInt32(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(genome, "neurons"), "length")));
                 link.weight = UnityEngine.Random.value * 2;
                 link.inputdomain = 0;
                 link.outputdomain = 0;
@@ -183,28 +183,28 @@ public partial class GenomeEvolver : MonoBehaviour, UnityScript.Scripting.IEvalu
                 link.inputi = 0;
                 link.outputn = Boo.Lang.Runtime.RuntimeServices.UnboxInt32(Boo.Lang.Runtime.RuntimeServices.GetSlice(s_input, string.Empty, new object[] {1}));
                 link.outputi = Boo.Lang.Runtime.RuntimeServices.UnboxInt32(Boo.Lang.Runtime.RuntimeServices.GetSlice(s_input, string.Empty, new object[] {2}));
-                Boo.Lang.Runtime.RuntimeServices.SetSlice(((object)Boo.Lang.Runtime.RuntimeServices.GetSlice(b, "neurons", new object[] {Boo.Lang.Runtime.RuntimeServices.GetSlice(s_input, string.Empty, new object[] {1})})), "inputsocc", new object[] {Boo.Lang.Runtime.RuntimeServices.GetSlice(s_input, string.Empty, new object[] {2}), 1});
-                UnityScript.Lang.UnityRuntimeServices.Invoke(flinks, "RemoveAt", new object[]{index}, typeof(UnityEngine.MonoBehaviour));
-                UnityScript.Lang.UnityRuntimeServices.Invoke(UnityScript.Lang.UnityRuntimeServices.GetProperty(b, "links"), "Add", new object[]{link}, typeof(UnityEngine.MonoBehaviour));
+                Boo.Lang.Runtime.RuntimeServices.SetSlice(((object)Boo.Lang.Runtime.RuntimeServices.GetSlice(genome, "neurons", new object[] {Boo.Lang.Runtime.RuntimeServices.GetSlice(s_input, string.Empty, new object[] {1})})), "inputsocc", new object[] {Boo.Lang.Runtime.RuntimeServices.GetSlice(s_input, string.Empty, new object[] {2}), 1});
+                UnityScript.Lang.UnityRuntimeServices.Invoke(freeinputs, "RemoveAt", new object[]{index}, typeof(UnityEngine.MonoBehaviour));
+                UnityScript.Lang.UnityRuntimeServices.Invoke(UnityScript.Lang.UnityRuntimeServices.GetProperty(genome, "links"), "Add", new object[]{link}, typeof(UnityEngine.MonoBehaviour));
             }
             else {
                 print("wrong input passed");
             }
         }
     }
-    public static void GetRandomBrain(object b){
+    public static void GetRandomBrain(object genome){
         int i = 0;
         Array inputslist = (Array)null;
         float neuroncount = UnityEngine.Random.value * MAXINITNEURONSBRAIN + 3;
         float linkcount = UnityEngine.Random.value * MAXINITLINKSBRAIN + 3;
         for(i = 0; i < neuroncount; ++i) {
             GenomeNeuron neuron = RandomGenomeNeuron();
-            UnityScript.Lang.UnityRuntimeServices.Invoke(UnityScript.Lang.UnityRuntimeServices.GetProperty(b, "neurons"), "Add", new object[]{neuron}, typeof(UnityEngine.MonoBehaviour));
+            UnityScript.Lang.UnityRuntimeServices.Invoke(UnityScript.Lang.UnityRuntimeServices.GetProperty(genome, "neurons"), "Add", new object[]{neuron}, typeof(UnityEngine.MonoBehaviour));
         }
-        inputslist = GetFreeInputs(UnityScript.Lang.UnityRuntimeServices.GetProperty(b, "neurons"), 0);
-        for(i = 0; i < linkcount; ++i) NewRandomLinkBrain(b, inputslist);
+        inputslist = GetFreeInputs(UnityScript.Lang.UnityRuntimeServices.GetProperty(genome, "neurons"), 0);
+        for(i = 0; i < linkcount; ++i) NewRandomLinkBrain(genome, inputslist);
     }
-    public static void NewRandomLinkLimb(object b, object inputs, object outputs, object limb){
+    public static void NewRandomLinkLimb(object genome, object inputs, object outputs, object limb){
         if((Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_GreaterThan", UnityScript.Lang.UnityRuntimeServices.GetProperty(inputs, "length"), 0))) && (Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_GreaterThan", UnityScript.Lang.UnityRuntimeServices.GetProperty(outputs, "length"), 0)))){
             int inputindex = UnityEngine.Random.Range(0, Boo.Lang.Runtime.RuntimeServices.UnboxInt32(UnityScript.Lang.UnityRuntimeServices.GetProperty(inputs, "length")));
             int outputindex = UnityEngine.Random.Range(0, Boo.Lang.Runtime.RuntimeServices.UnboxInt32(UnityScript.Lang.UnityRuntimeServices.GetProperty(outputs, "length")));
@@ -443,10 +443,10 @@ public partial class GenomeEvolver : MonoBehaviour, UnityScript.Scripting.IEvalu
                         }
                     }}
                     UnityScript.Lang.UnityRuntimeServices.Invoke(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(limb, "par"), "limbs"), "RemoveAt", new object[]{((int)(i))}, typeof(UnityEngine.MonoBehaviour));
-                    object jb = UnityScript.Lang.UnityRuntimeServices.Invoke(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(limb, "par"), "limbs"), "Concat", new object[]{UnityScript.Lang.UnityRuntimeServices.GetProperty(limb, "limbs")}, typeof(UnityEngine.MonoBehaviour));
+                    object joinedlimbs = UnityScript.Lang.UnityRuntimeServices.Invoke(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(limb, "par"), "limbs"), "Concat", new object[]{UnityScript.Lang.UnityRuntimeServices.GetProperty(limb, "limbs")}, typeof(UnityEngine.MonoBehaviour));
                     object parent = UnityScript.Lang.UnityRuntimeServices.GetProperty(limb, "par");
                     foreach (GenomeLimb child in (Array)UnityScript.Lang.UnityRuntimeServices.GetProperty(limb, "limbs")) child.par = (GenomeLimb)parent;
-                    Boo.Lang.Runtime.RuntimeServices.SetProperty(parent, "limbs", jb);
+                    Boo.Lang.Runtime.RuntimeServices.SetProperty(parent, "limbs", joinedlimbs);
                     UnityScript.Lang.UnityRuntimeServices.PropagateValueTypeChanges(new UnityScript.Lang.UnityRuntimeServices.ValueTypeChange[]{new UnityScript.Lang.UnityRuntimeServices.MemberValueTypeChange(limb, "par", parent)});
                 }
             }
@@ -730,7 +730,7 @@ public partial class GenomeEvolver : MonoBehaviour, UnityScript.Scripting.IEvalu
     }
 
     public UnityScript.Scripting.EvaluationDomain GetEvaluationDomain () {
-        return ae ?? (ae = new UnityScript.Scripting.EvaluationDomain());
+        return evaluationDomain ?? (evaluationDomain = new UnityScript.Scripting.EvaluationDomain());
     }
 
     public string[] GetImports () {

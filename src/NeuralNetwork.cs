@@ -10,11 +10,11 @@ public class NeuralNetwork  {
 		// Each cycle runs links before neurons, so a signal moves one hop per cycle; BRAINCYCLES
 		// bounds how far it can travel.
 		for (int i = 0; i < GenomeEvolver.BRAINCYCLES; ++i) {
-			foreach (rLink cn in links) {
-				cn.evaluate();
+			foreach (rLink link in links) {
+				link.evaluate();
 			}
-			foreach (rNeuron cn2 in neurons) {
-				cn2.evaluate();
+			foreach (rNeuron neuron in neurons) {
+				neuron.evaluate();
 			}
 		}
 	}

@@ -36,26 +36,26 @@ public class TrainingGui : MonoBehaviour
             // With generations enabled, genomes come from the champion pool; otherwise the best of
             // the genome pool by maxfitness are saved.
             UnityScript.Lang.Array fitnesslims = rs.fitnesslimits(rs.championpool);
-            object lowerfitness = fitnesslims[1];
-            foreach (Genome extraGenome in rs.championpool)
+            object bestfitness = fitnesslims[1];
+            foreach (Genome champion in rs.championpool)
             {
-                // The 0.9999 factor keeps genomes whose fitness equals the lower limit despite
+                // The 0.9999 factor keeps genomes whose fitness equals the pool's best despite
                 // float rounding; this branch compares boxed values at runtime because fitness
                 // limits are untyped.
-                if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", extraGenome.fitness, RuntimeServices.InvokeBinaryOperator("op_Multiply", lowerfitness, 0.9999f))))
+                if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", champion.fitness, RuntimeServices.InvokeBinaryOperator("op_Multiply", bestfitness, 0.9999f))))
                 {
                     Debug.Log("saving from champion pool");
-                    GenomeSaver.saveSingle(extraGenome);
+                    GenomeSaver.saveSingle(champion);
                 }
             }
         }
         else
         {
-            foreach (Genome i in rs.genopool)
+            foreach (Genome genome in rs.genopool)
             {
-                if (i.fitness > rs.maxfitness * 0.9999f)
+                if (genome.fitness > rs.maxfitness * 0.9999f)
                 {
-                    GenomeSaver.saveSingle(i);
+                    GenomeSaver.saveSingle(genome);
                 }
             }
         }
@@ -105,7 +105,7 @@ public class TrainingGui : MonoBehaviour
     }
     public virtual void OnGUI()
     {
-        int created;
+        int index;
         // While a generation is being built only a status box is drawn and the toolbar is not
         // processed.
         if (rs.generationpause != 0)
@@ -177,19 +177,19 @@ public class TrainingGui : MonoBehaviour
                         // Reward: raises the like bonus, drops every pooled genome fitter than
                         // this creature, and refills fresh with 80 mutations of it.
                         cc.activeCreature.genome.likeFitness = cc.activeCreature.genome.likeFitness + 3;
-                        created = checked(rs.genopool.length - 1);
+                        index = checked(rs.genopool.length - 1);
                         // Walks backwards so RemoveAt does not shift entries still to be visited.
-                        for (; created > -1; created = checked(created - 1))
+                        for (; index > -1; index = checked(index - 1))
                         {
-                            if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", UnityScript.Lang.UnityRuntimeServices.GetProperty(rs.genopool[created], "fitness"), cc.activeCreature.fitness)))
+                            if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", UnityScript.Lang.UnityRuntimeServices.GetProperty(rs.genopool[index], "fitness"), cc.activeCreature.fitness)))
                             {
-                                rs.genopool.RemoveAt((created));
+                                rs.genopool.RemoveAt((index));
                             }
 
                         }
                         rs.fresh.Clear();
-                        created = 0;
-                        for (; created < 80; created = checked(created + 1))
+                        index = 0;
+                        for (; index < 80; index = checked(index + 1))
                         {
                             rs.fresh.Add(GenomeEvolver.mutate(cc.activeCreature.genome, (rs.TOPOENABLED)));
                         }
@@ -202,12 +202,12 @@ public class TrainingGui : MonoBehaviour
                         // Discard: lowers the like bonus and removes this exact genome instance
                         // from the pool.
                         cc.activeCreature.genome.likeFitness = cc.activeCreature.genome.likeFitness - 5;
-                        created = checked(rs.genopool.length - 1);
-                        for (; created > -1; created = checked(created - 1))
+                        index = checked(rs.genopool.length - 1);
+                        for (; index > -1; index = checked(index - 1))
                         {
-                            if (object.ReferenceEquals(rs.genopool[created], cc.activeCreature.genome))
+                            if (object.ReferenceEquals(rs.genopool[index], cc.activeCreature.genome))
                             {
-                                rs.genopool.RemoveAt((created));
+                                rs.genopool.RemoveAt((index));
                             }
 
                         }

@@ -64,25 +64,25 @@ public class camerafollow : MonoBehaviour
             x += Input.GetAxis("Horizontal") * xSpeed * distance * 0.02f;
             y += Input.GetAxis("Vertical") * ySpeed * 0.02f;
             y = ClampAngle(y, yMinLimit, yMaxLimit);
-            Quaternion quaternion = Quaternion.Euler(y, 0f - x, 0f);
+            Quaternion rotation = Quaternion.Euler(y, 0f - x, 0f);
             distance = Mathf.Clamp(distance - Input.GetAxis("Mouse ScrollWheel") * 5f, distanceMin, distanceMax);
             RaycastHit hit;
             // If geometry lies between target and camera, the distance is shortened by the hit
             // distance.
             if (Physics.Linecast(target.position, base.transform.position, out hit))
                 distance -= hit.distance;
-            Vector3 vector = quaternion * new Vector3(0f, 0f, 0f - distance) + target.position;
+            Vector3 position = rotation * new Vector3(0f, 0f, 0f - distance) + target.position;
             // Targeting the ground plane snaps the camera to the fixed camerapos object instead of
             // orbiting.
             if (target.name == "Plane")
             {
-                quaternion = campos.transform.rotation;
-                vector = campos.transform.position;
+                rotation = campos.transform.rotation;
+                position = campos.transform.position;
             }
             // With a factor of deltaTime times 50, any frame time of 0.02 s or longer reaches the
             // goal at once.
-            base.transform.rotation = Quaternion.Slerp(base.transform.rotation, quaternion, Time.deltaTime * 50f);
-            base.transform.position = Vector3.Lerp(base.transform.position, vector, Time.deltaTime * 50f);
+            base.transform.rotation = Quaternion.Slerp(base.transform.rotation, rotation, Time.deltaTime * 50f);
+            base.transform.position = Vector3.Lerp(base.transform.position, position, Time.deltaTime * 50f);
         }
     }
 

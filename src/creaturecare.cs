@@ -44,10 +44,10 @@ public class creaturecare : MonoBehaviour
     /// </summary>
     public virtual string getInfoText(object c)
     {
-        object obj = UnityRuntimeServices.GetProperty(c, "fitness");
+        object fitness = UnityRuntimeServices.GetProperty(c, "fitness");
         if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(c, "genome"), "tests"), 0)))
         {
-            obj = UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(c, "genome"), "fitness");
+            fitness = UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(c, "genome"), "fitness");
         }
         return string.Format("Active creature: \n {0} neurons  \n {1} brain links \n {2} links  \n {3} body parts  \n fitness {4:F03} \n\n {5} mutations \n {6} crossovers \n {7} tests finished ", new object[]
         {
@@ -55,7 +55,7 @@ public class creaturecare : MonoBehaviour
             UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(c, "genome"), "links"), "length"),
             UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(c, "NeuralNet"), "links"), "length"),
             UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(c, "limbs"), "length"),
-            obj,
+            fitness,
             UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(c, "genome"), "mutations"),
             UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(c, "genome"), "crossovers"),
             UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(c, "genome"), "tests")

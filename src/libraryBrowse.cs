@@ -147,25 +147,24 @@ public class libraryBrowse : MonoBehaviour
             case 3:
                 {
                     GenomeSaver.saveChanges(genopool);
-                    object mm;
-                    mm = GameObject.Find("settings").GetComponent(typeof(main_menu));
-                    RuntimeServices.SetProperty(mm, "cont", true);
-                    RuntimeServices.SetProperty(mm, "choseng", new UnityScript.Lang.Array());
+                    object menu = GameObject.Find("settings").GetComponent(typeof(main_menu));
+                    RuntimeServices.SetProperty(menu, "cont", true);
+                    RuntimeServices.SetProperty(menu, "choseng", new UnityScript.Lang.Array());
                     Index = 0;
                     for (; Index < RuntimeServices.UnboxInt32(genopool.length); Index = checked(Index + 1))
                     {
                         if (chosen[Index])
                         {
-                            UnityScript.Lang.UnityRuntimeServices.Invoke(UnityScript.Lang.UnityRuntimeServices.GetProperty(mm, "choseng"), "Add", (new object[] {
+                            UnityScript.Lang.UnityRuntimeServices.Invoke(UnityScript.Lang.UnityRuntimeServices.GetProperty(menu, "choseng"), "Add", (new object[] {
                                 genopool[Index]
                             }), typeof(MonoBehaviour));
                         }
 
                     }
                     // With nothing marked, the creature on screen is sent to training alone.
-                    if (RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(mm, "choseng"), "length"), 0))
+                    if (RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(menu, "choseng"), "length"), 0))
                     {
-                        RuntimeServices.SetProperty(mm, "choseng", new UnityScript.Lang.Array((System.Collections.IEnumerable)new Genome[] {
+                        RuntimeServices.SetProperty(menu, "choseng", new UnityScript.Lang.Array((System.Collections.IEnumerable)new Genome[] {
                             activeCreature.genome
                         }));
                     }
@@ -219,9 +218,8 @@ public class libraryBrowse : MonoBehaviour
                     if (tool == toolbarContent.Length - 1)
                     {
                         GenomeSaver.saveChanges(genopool);
-                        object firstmenu;
-                        firstmenu = GameObject.Find("settings");
-                        Object.Destroy(((Object)RuntimeServices.Coerce(firstmenu, typeof(Object))));
+                        object settings = GameObject.Find("settings");
+                        Object.Destroy(((Object)RuntimeServices.Coerce(settings, typeof(Object))));
                         Application.LoadLevel("menu");
                     }
                 }

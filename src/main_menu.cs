@@ -104,37 +104,33 @@ public class main_menu : MonoBehaviour
     }
     public virtual void trainingMenu()
     {
-        int buildpos;
         // Row spacing of height minus 50 over 15, kept between 10 and 30, e.g. 650 high gives 40
         // clamped to 30.
-        buildpos = Mathf.Clamp(checked(Screen.height - 50) / 15, 10, 30);
-        int bly;
+        int rowheight = Mathf.Clamp(checked(Screen.height - 50) / 15, 10, 30);
         // Centres about seven rows around the middle of the screen.
-        bly = checked(Screen.height / 2 - 7 * buildpos);
-        int lx;
-        int cmo;
-        lx = checked(Screen.width / 2 - 200);
-        cmo = 0;
+        int top = checked(Screen.height / 2 - 7 * rowheight);
+        int left = checked(Screen.width / 2 - 200);
+        int row = 0;
         GUI.Box(new Rect(10, 10, (Screen.width - 20), (Screen.height - 20)), "Training settings");
-        cont = GUI.Toggle(new Rect(lx, checked(bly + buildpos * cmo), (float)200, (float)30), cont, "Continue in previous training");
-        cmo = checked(cmo + 1);
-        enableTopo = GUI.Toggle(new Rect(lx, checked(bly + buildpos * cmo), (float)200, (float)30), enableTopo, "Enable topological mutations");
-        cmo = checked(cmo + 1);
-        enableGenerations = GUI.Toggle(new Rect(lx, checked(bly + buildpos * cmo), (float)500, (float)30), enableGenerations, "Enable evolution in generations (otherwise the evolution is progressive)");
-        cmo = checked(cmo + 1);
-        genopoolsize = RuntimeServices.UnboxInt32(mySlider(lx, checked(bly + buildpos * cmo), (float)200, genopoolsize, 10, 300, "genofond size"));
-        cmo = checked(cmo + 1);
-        evaltime = RuntimeServices.UnboxInt32(mySlider(lx, checked(bly + buildpos * cmo), (float)200, evaltime, 5, 120, "evaluation time"));
-        cmo = checked(cmo + 1);
-        maxpopulationtotal = RuntimeServices.UnboxInt32(mySlider(lx, checked(bly + buildpos * cmo), (float)200, maxpopulationtotal, 5, 120, "maximum population"));
-        cmo = checked(cmo + 1);
-        defineLegs = GUI.Toggle(new Rect(lx, checked(bly + buildpos * cmo), (float)200, (float)30), defineLegs, "Define initial limbs");
+        cont = GUI.Toggle(new Rect(left, checked(top + rowheight * row), (float)200, (float)30), cont, "Continue in previous training");
+        row = checked(row + 1);
+        enableTopo = GUI.Toggle(new Rect(left, checked(top + rowheight * row), (float)200, (float)30), enableTopo, "Enable topological mutations");
+        row = checked(row + 1);
+        enableGenerations = GUI.Toggle(new Rect(left, checked(top + rowheight * row), (float)500, (float)30), enableGenerations, "Enable evolution in generations (otherwise the evolution is progressive)");
+        row = checked(row + 1);
+        genopoolsize = RuntimeServices.UnboxInt32(mySlider(left, checked(top + rowheight * row), (float)200, genopoolsize, 10, 300, "genofond size"));
+        row = checked(row + 1);
+        evaltime = RuntimeServices.UnboxInt32(mySlider(left, checked(top + rowheight * row), (float)200, evaltime, 5, 120, "evaluation time"));
+        row = checked(row + 1);
+        maxpopulationtotal = RuntimeServices.UnboxInt32(mySlider(left, checked(top + rowheight * row), (float)200, maxpopulationtotal, 5, 120, "maximum population"));
+        row = checked(row + 1);
+        defineLegs = GUI.Toggle(new Rect(left, checked(top + rowheight * row), (float)200, (float)30), defineLegs, "Define initial limbs");
         if (defineLegs)
         {
-            cmo = checked(cmo + 1);
-            legs = RuntimeServices.UnboxInt32(mySlider(lx, checked(bly + buildpos * cmo), (float)100, legs, 1, 6, "Limbs"));
-            cmo = checked(cmo + 1);
-            legParts = RuntimeServices.UnboxInt32(mySlider(lx, checked(bly + buildpos * cmo), (float)100, legParts, 1, 6, "Limb parts"));
+            row = checked(row + 1);
+            legs = RuntimeServices.UnboxInt32(mySlider(left, checked(top + rowheight * row), (float)100, legs, 1, 6, "Limbs"));
+            row = checked(row + 1);
+            legParts = RuntimeServices.UnboxInt32(mySlider(left, checked(top + rowheight * row), (float)100, legParts, 1, 6, "Limb parts"));
         }
         if (GUI.Button(new Rect(checked(Screen.width / 2 + 30), checked(Screen.height - 60), (float)140, (float)40), "Start"))
         {
@@ -144,11 +140,11 @@ public class main_menu : MonoBehaviour
         {
             menucontext = "start";
         }
-        cmo = checked(cmo + 1);
-        GUI.Label(new Rect(lx, checked(bly + buildpos * cmo), (float)300, (float)30), "type of training function (fitness function):");
-        cmo = checked(cmo + 1);
+        row = checked(row + 1);
+        GUI.Label(new Rect(left, checked(top + rowheight * row), (float)300, (float)30), "type of training function (fitness function):");
+        row = checked(row + 1);
         // fitnessType is the index into fitnessTypes, so order there is the stored value.
-        fitnessType = GUI.SelectionGrid(new Rect(lx, checked(bly + buildpos * cmo), (float)400, (float)20), fitnessType, fitnessTypes, 4);
+        fitnessType = GUI.SelectionGrid(new Rect(left, checked(top + rowheight * row), (float)400, (float)20), fitnessType, fitnessTypes, 4);
     }
     public virtual void startMenu()
     {

@@ -36,36 +36,36 @@ public class playstage : MonoBehaviour {
 	
 
     /// <summary>
-    /// Spawns the genome at genopool[cspect] 150 units above the position of a, then turns every
-    /// limb around that position by the y euler angle of a. If addCreature returns 0, the genome is
-    /// removed from the pool and the call recurses, so an empty pool or a pool where every spawn
-    /// fails never returns.
+    /// Spawns the genome at genopool[cspect] 150 units above the position of stage, then turns
+    /// every limb around that position by the y euler angle of stage. If addCreature returns 0, the
+    /// genome is removed from the pool and the call recurses, so an empty pool or a pool where every
+    /// spawn fails never returns.
     /// </summary>
-    public  new virtual Creature addC(object a) {
-        Debug.Log(UnityRuntimeServices.GetProperty(a, "eulerAngles").ToString());
-        object b = Creatures.addCreature(new Vector3(RuntimeServices.UnboxSingle(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(a, "position"), "x")), RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Addition", UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(a, "position"), "y"), 150)), RuntimeServices.UnboxSingle(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(a, "position"), "z"))), Quaternion.identity, ((Genome)(RuntimeServices.Coerce(genopool[cspect], typeof(Genome)))), 1000) ;
-        Debug.Log(b);
-        if (RuntimeServices.EqualityOperator(b, 0)) {
+    public  new virtual Creature addC(object stage) {
+        Debug.Log(UnityRuntimeServices.GetProperty(stage, "eulerAngles").ToString());
+        object creature = Creatures.addCreature(new Vector3(RuntimeServices.UnboxSingle(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(stage, "position"), "x")), RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Addition", UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(stage, "position"), "y"), 150)), RuntimeServices.UnboxSingle(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(stage, "position"), "z"))), Quaternion.identity, ((Genome)(RuntimeServices.Coerce(genopool[cspect], typeof(Genome)))), 1000) ;
+        Debug.Log(creature);
+        if (RuntimeServices.EqualityOperator(creature, 0)) {
             // After the removal cspect may already point one past the end; the check below resets
             // it to 0 then.
             genopool.RemoveAt(cspect) ;
             if (cspect > (genopool.length - 1)) {
                 cspect = 0 ;
             }
-            return addC(a) ;
+            return addC(stage) ;
         }
         // The spawned creature is marked as shown and becomes the active one before its limbs are
         // turned.
-        RuntimeServices.SetProperty(b, "show", 1) ;
-        this.activeCreature = (Creature)(RuntimeServices.Coerce(b, typeof(Creature))) ;
+        RuntimeServices.SetProperty(creature, "show", 1) ;
+        this.activeCreature = (Creature)(RuntimeServices.Coerce(creature, typeof(Creature))) ;
         Debug.Log(cspect);
         // Limbs are turned one by one around the same pivot and axis, so the creature keeps its
-        // shape while taking the heading of a.
-        foreach (object limb in (IEnumerable)(UnityRuntimeServices.GetProperty(b, "limbs"))) {
-            UnityRuntimeServices.Invoke(limb, "RotateAround", new object[]{UnityRuntimeServices.GetProperty(a, "position"), Vector3.up, UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(a, "eulerAngles"), "y")}, typeof(MonoBehaviour)) ;
+        // shape while taking the heading of stage.
+        foreach (object limb in (IEnumerable)(UnityRuntimeServices.GetProperty(creature, "limbs"))) {
+            UnityRuntimeServices.Invoke(limb, "RotateAround", new object[]{UnityRuntimeServices.GetProperty(stage, "position"), Vector3.up, UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(stage, "eulerAngles"), "y")}, typeof(MonoBehaviour)) ;
         }
         
-        return (Creature)(RuntimeServices.Coerce(b, typeof(Creature)));
+        return (Creature)(RuntimeServices.Coerce(creature, typeof(Creature)));
     }
 
     /// <summary>

@@ -56,9 +56,8 @@ public class rootscript : MonoBehaviour {
     /// evaltime, genapproach and the pool sizes.
     /// </summary>
     public virtual void Awake() {
-        GameObject tact ;
-        tact = GameObject.Find("settings") ;
-        this.sett = (main_menu)(tact.GetComponent("main_menu")) ;
+        GameObject settings = GameObject.Find("settings") ;
+        this.sett = (main_menu)(settings.GetComponent("main_menu")) ;
 
         mycam = GameObject.Find("aMain Camera");
         cf = (camerafollow)(mycam.GetComponent(typeof(camerafollow)));
@@ -105,36 +104,35 @@ public class rootscript : MonoBehaviour {
     public  new virtual void addPool() {
         int a = 0;
         int b = 0;
-        Vector3 i;
+        Vector3 slot;
         if (trainingslots.length == 0)
         for (a = 0; a < tx; a++) {
             for (b = 0; b < ty; b++) {
                 // Centres the grid on the origin. With tx=11 and tsize=28, a runs 0..10 and x runs
                 // -140..140.
-                i = new Vector3((a - tx / 2) * tsize, 20, (b - ty / 2) * tsize);
-                trainingslots.Add(i);
+                slot = new Vector3((a - tx / 2) * tsize, 20, (b - ty / 2) * tsize);
+                trainingslots.Add(slot);
             }
         }
-        Array u = new Array();
+        Array spawned = new Array();
         for (a = 0; a < 1; a++) {
             if (fresh.length > 0) {
-                Genome w = null;
-                w = ((Genome)(RuntimeServices.Coerce(fresh.Shift(), typeof(Genome))));
-                object v = (Vector3)trainingslots[tslot];
+                Genome genome = ((Genome)(RuntimeServices.Coerce(fresh.Shift(), typeof(Genome))));
+                object pos = (Vector3)trainingslots[tslot];
                 // Jitters a copy of the slot by up to ±5 on x and z, so the stored slot stays on
                 // the grid.
-                RuntimeServices.SetProperty(v, "x", RuntimeServices.InvokeBinaryOperator("op_Addition", UnityRuntimeServices.GetProperty(v, "x"), ((Random.value - 0.5f) * 10)));
-                RuntimeServices.SetProperty(v, "z", RuntimeServices.InvokeBinaryOperator("op_Addition", UnityRuntimeServices.GetProperty(v, "z"), ((Random.value - 0.5f) * 10)));
+                RuntimeServices.SetProperty(pos, "x", RuntimeServices.InvokeBinaryOperator("op_Addition", UnityRuntimeServices.GetProperty(pos, "x"), ((Random.value - 0.5f) * 10)));
+                RuntimeServices.SetProperty(pos, "z", RuntimeServices.InvokeBinaryOperator("op_Addition", UnityRuntimeServices.GetProperty(pos, "z"), ((Random.value - 0.5f) * 10)));
                 tslot++;
-                object x = Creatures.addCreature((Vector3)v, initrot, w, evaltime);
+                object creature = Creatures.addCreature((Vector3)pos, initrot, genome, evaltime);
                 // On a failed spawn, tslot and a are rolled back, so the loop retries with the
                 // next genome from fresh until one spawns or fresh runs empty.
-                if (RuntimeServices.EqualityOperator(x, 0)) {
+                if (RuntimeServices.EqualityOperator(creature, 0)) {
                     tslot--;
                     a--;
                 }else{
-                    Creatures.livingAr.Add(x);
-                    u.Add(x);
+                    Creatures.livingAr.Add(creature);
+                    spawned.Add(creature);
                 }
                 // Wraps tslot after the last of the tx*ty slots. With 11x11, index 120 goes back
                 // to 0.
@@ -145,7 +143,7 @@ public class rootscript : MonoBehaviour {
         }
         // Start times are set only after all spawns, so each creature's evaluation clock begins
         // together.
-        foreach (Creature c in (IEnumerable)(u)) {
+        foreach (Creature c in (IEnumerable)(spawned)) {
             c.starttime = Time.time ;
         }
     }
@@ -161,25 +159,25 @@ public class rootscript : MonoBehaviour {
     /// entry 3 stays null.
     /// </summary>
     public  virtual Array fitnesslimits(object pool) {
-        Genome genome = null;
+        Genome mingenome = null;
         float minfit = 10000000000000000000000f;
         float maxfit = 0;
         int i = default(int);
-        object GenomeLowZ = default(object);
+        object maxgenome = default(object);
         int j = default(int);
         for (int g = 0; RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_LessThan", g, UnityRuntimeServices.GetProperty(pool, "length"))); g++) {
             if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_LessThan", UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(pool, string.Empty, new object[]{g}), "fitness"), minfit))) {
                 minfit = RuntimeServices.UnboxSingle(UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(pool, string.Empty, new object[]{g}), "fitness"));
-                genome = ((Genome)(RuntimeServices.Coerce(RuntimeServices.GetSlice(pool, string.Empty, new object[]{g}), typeof(Genome))));
+                mingenome = ((Genome)(RuntimeServices.Coerce(RuntimeServices.GetSlice(pool, string.Empty, new object[]{g}), typeof(Genome))));
                 i = g;
             }
             if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(pool, string.Empty, new object[]{g}), "fitness"), maxfit))) {
                 maxfit = RuntimeServices.UnboxSingle(UnityRuntimeServices.GetProperty(RuntimeServices.GetSlice(pool, string.Empty, new object[]{g}), "fitness"));
-                GenomeLowZ = RuntimeServices.GetSlice(pool, string.Empty, new object[]{g});
+                maxgenome = RuntimeServices.GetSlice(pool, string.Empty, new object[]{g});
                 j = g;
             }
         }
-        return new Array(new object[]{minfit, maxfit, genome, GenomeLowZ, i, j});
+        return new Array(new object[]{minfit, maxfit, mingenome, maxgenome, i, j});
     }
 
     /// <summary>
@@ -326,9 +324,9 @@ public class rootscript : MonoBehaviour {
             }
         }else{
             if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", genopool.length, 10))) {
-                Array li = fitnesslimits(genopool);
-                maxfitness = RuntimeServices.UnboxSingle(li[1]);
-                minfitness = RuntimeServices.UnboxSingle(li[0]);
+                Array limits = fitnesslimits(genopool);
+                maxfitness = RuntimeServices.UnboxSingle(limits[1]);
+                minfitness = RuntimeServices.UnboxSingle(limits[0]);
             }
         }
     }
@@ -340,16 +338,16 @@ public class rootscript : MonoBehaviour {
     public  virtual void caregenerations() {
         if (fresh.length == 0 && Creatures.livingAr.length <= 1 && generationpause == 0) {
             generationpause = 1;
-            Array l = fitnesslimits(genopool);
-            Array lz = fitnesslimits(championpool);
+            Array limits = fitnesslimits(genopool);
+            Array championlimits = fitnesslimits(championpool);
             // A random champion comes back when the champion pool's best is more than twice this
             // generation's best, or at a 20% chance.
-            if (championpool.length > 0 && (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", lz[1], RuntimeServices.InvokeBinaryOperator("op_Multiply", l[1], 2))) || !(Random.value <= 0.8f))) {
+            if (championpool.length > 0 && (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", championlimits[1], RuntimeServices.InvokeBinaryOperator("op_Multiply", limits[1], 2))) || !(Random.value <= 0.8f))) {
                 Debug.Log("adding from champion pool");
                 genopool.Add(championpool[Random.Range(0, championpool.length)]);
             }
-            if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", l[1], 0))) {
-                championpool.Add(l[3]);
+            if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", limits[1], 0))) {
+                championpool.Add(limits[3]);
             }
             if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", championpool.length, championpoolsize))) {
                 StartCoroutine_Auto(cleanGenes(championpool));

@@ -54,15 +54,15 @@ public class selffitness : MonoBehaviour
     {
     	sensInputs = new UnityScript.Lang.Array();
 
-    	actuators ao;
-    	sensors bj;
-    	foreach (Transform ak in Organism.limbs)
+    	actuators limbActuators;
+    	sensors limbSensors;
+    	foreach (Transform limb in Organism.limbs)
     	{
-    		ao = ak.GetComponent<actuators>();
-    		if(ao != null) ao.en = 1;
+    		limbActuators = limb.GetComponent<actuators>();
+    		if(limbActuators != null) limbActuators.en = 1;
     	      
-    		bj = ak.GetComponent<sensors>();
-    		if(bj != null) sensInputs.Add(bj.outputs);
+    		limbSensors = limb.GetComponent<sensors>();
+    		if(limbSensors != null) sensInputs.Add(limbSensors.outputs);
     	}
     	
     	// Random.value can return 1, which would give index 6, so the Min keeps the index at 5 or
@@ -222,16 +222,16 @@ public class selffitness : MonoBehaviour
 			// already in the pool is added. With genapproach every genome is added.
 			if ((Organism.genome.fitness > rs.minfitness * 0.75f) && (!rootscript.genapproach))
 			{
-				bool nw = true;
+				bool isNew = true;
 				int j = 0;
 				for (; j<rs.genopool.length; j = j + 1) {
 					if (object.Equals(rs.genopool[j], Organism.genome)) {
-							nw = false;
+							isNew = false;
 							break;
 					}
 				}
 				
-				if (nw) rs.genopool.Add(Organism.genome);
+				if (isNew) rs.genopool.Add(Organism.genome);
 			}
 			if (rootscript.genapproach) rs.genopool.Add(Organism.genome);
 			
@@ -257,9 +257,9 @@ public class selffitness : MonoBehaviour
 		sensoutputs = transform.GetComponent<sensors>().outputs;
 		
 		//FREEZING PHYS
-		foreach (Transform tmpt in Organism.limbs)
+		foreach (Transform limb in Organism.limbs)
 		{
-			tmpt.rigidbody.Sleep();
+			limb.rigidbody.Sleep();
 		}
 		
 		// wakeup fills sensInputs, which fitness reads, so it must run before the first fitness

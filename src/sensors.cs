@@ -85,12 +85,12 @@ public class sensors : MonoBehaviour
 			
 			// Takes the difference of the two headings and wraps it into -pi..pi. For example, a
 			// target at 170 degrees while facing -170 degrees gives 340, which wraps to -20.
-			float cross = Mathf.Atan2(xzDir.y, xzDir.x) - Mathf.Atan2(xDir.y, xDir.x);
-			if (cross < -Mathf.PI) cross = cross + 2 * Mathf.PI;
-			if (cross > Mathf.PI) cross = cross - 2 * Mathf.PI;
+			float headingError = Mathf.Atan2(xzDir.y, xzDir.x) - Mathf.Atan2(xDir.y, xDir.x);
+			if (headingError < -Mathf.PI) headingError = headingError + 2 * Mathf.PI;
+			if (headingError > Mathf.PI) headingError = headingError - 2 * Mathf.PI;
 			
-			outputs[4] = cross;
-			outputs[5] = Mathf.Sign(cross);
+			outputs[4] = headingError;
+			outputs[5] = Mathf.Sign(headingError);
     	}
     }
 }
