@@ -29,9 +29,8 @@ public class GenomeSaver : MonoBehaviour {
         if (PlayerPrefs.HasKey("ccount")) {
             for (int i = 0; i < PlayerPrefs.GetInt("ccount"); i++) {
                 gs = PlayerPrefs.GetString(string.Format("c_{0}", i));
-                if (gs != (string)null && Extensions.get_length(gs) > 10) {
-                    Genome cc3 = GenomeEvolver.fromSGenome(gs);
-                    arr.Add(cc3);
+                if (gs != null && Extensions.get_length(gs) > 10) {
+                    arr.Add(GenomeEvolver.fromSGenome(gs));
                 }
             }
         }

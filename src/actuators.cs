@@ -62,10 +62,8 @@ public class actuators : MonoBehaviour
 		// The drive only runs while en is nonzero; selffitness.wakeup sets it.
 		if (en != 0)
 		{
-			float lowAngularXLimit = cj.lowAngularXLimit.limit;
-			SoftJointLimit highAngularXLimit = cj.highAngularXLimit;
 			// A joint whose low and high X limits are equal cannot move, so it is skipped.
-			if (lowAngularXLimit != highAngularXLimit.limit)
+			if (cj.lowAngularXLimit.limit != cj.highAngularXLimit.limit)
 			{
 				tvelx = Mathf.Clamp(1f * inputs[0], 0f - maxmotorvelocity, maxmotorvelocity);
 				tvely = Mathf.Clamp(1f * inputs[1], 0f - maxmotorvelocity, maxmotorvelocity);

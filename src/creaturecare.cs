@@ -105,16 +105,7 @@ public class creaturecare : MonoBehaviour
             // scale sets the attachment point.
             base.transform.position = par.position;
             base.transform.rotation = par.rotation;
-            float x = limb.parentpos.x * par.localScale.x;
-            float y = limb.parentpos.y * par.localScale.y;
-            float z = limb.parentpos.z;
-            Vector3 localScale = par.localScale;
-            Vector3 vector = default(Vector3);
-            vector.x = x;
-            vector.y = y;
-            vector.z = z * localScale.z;
-            Vector3 vector2 = vector;
-            base.transform.Translate(vector2);
+            base.transform.Translate(new Vector3(limb.parentpos.x * par.localScale.x, limb.parentpos.y * par.localScale.y, limb.parentpos.z * par.localScale.z));
             // Points the new limb away from the parent's centre, then tips it 90 degrees so its Y
             // axis faces outward.
             base.transform.rotation = Quaternion.LookRotation(base.transform.position - par.position, new Vector3(1f, 0f, 0f));
@@ -122,8 +113,7 @@ public class creaturecare : MonoBehaviour
             base.transform.Rotate(0f, limb.rot, 0f);
             // Steps back 0.65 of the limb height to test for overlap, then forward 0.15, leaving
             // it 0.5 heights out.
-            vector2 = new Vector3(0f, (0f - limb.scale.y) * 0.65f, 0f);
-            base.transform.Translate(vector2);
+            base.transform.Translate(new Vector3(0f, -limb.scale.y * 0.65f, 0f));
             // The probe radius is the smallest scale axis divided by 2.2, so 1 by 2 by 3 gives a
             // radius of about 0.45.
             if (Physics.CheckSphere(base.transform.position, Mathf.Min(new float[]
@@ -135,16 +125,14 @@ public class creaturecare : MonoBehaviour
             {
                 creature.intersects = 1;
             }
-            vector2 = new Vector3(0f, limb.scale.y * 0.15f, 0f);
-            base.transform.Translate(vector2);
+            base.transform.Translate(new Vector3(0f, limb.scale.y * 0.15f, 0f));
             limbObject = UnityEngine.Object.Instantiate((UnityEngine.Object)RuntimeServices.Coerce(RuntimeServices.GetSlice(skins[activeSkin], string.Empty, new object[]
             {
                 limb.limbtype
             }), typeof(UnityEngine.Object)), base.transform.position, base.transform.rotation);
             RuntimeServices.SetProperty(limbObject, "localScale", limb.scale);
             Rigidbody parentBody = par.rigidbody;
-            ConfigurableJoint configurableJoint = null;
-            configurableJoint = (ConfigurableJoint)RuntimeServices.Coerce(UnityRuntimeServices.Invoke(limbObject, "GetComponent", new object[]
+            ConfigurableJoint configurableJoint = (ConfigurableJoint)RuntimeServices.Coerce(UnityRuntimeServices.Invoke(limbObject, "GetComponent", new object[]
             {
                 typeof(ConfigurableJoint)
             }, typeof(MonoBehaviour)), typeof(ConfigurableJoint));
@@ -408,10 +396,9 @@ public class creaturecare : MonoBehaviour
 
     public virtual void killOne()
     {
-        GameObject body = null;
         // Finds any root limb by its clone name; the first match found is killed.
-        body = GameObject.Find("body(Clone)");
-        if ((UnityEngine.Object)body != (UnityEngine.Object)null)
+        GameObject body = GameObject.Find("body(Clone)");
+        if (body != null)
         {
             selffitness fitnessScript = (selffitness)RuntimeServices.Coerce(body.GetComponent("selffitness"), typeof(selffitness));
             Creature c = fitnessScript.Organism;
@@ -424,7 +411,7 @@ public class creaturecare : MonoBehaviour
         GameObject body = GameObject.Find("body(Clone)");
         // Tries at least 99 times, and runs with no end while a body found before the loop still
         // exists.
-        for (int j = 100; (UnityEngine.Object)body != (UnityEngine.Object)null || j > 1; j = checked(j - 1))
+        for (int j = 100; body != null || j > 1; j = checked(j - 1))
         {
             killOne();
         }

@@ -67,7 +67,7 @@ public class selffitness : MonoBehaviour
     	
     	// Random.value can return 1, which would give index 6, so the Min keeps the index at 5 or
     	// below.
-    	targetOrder = Mathf.Min(Mathf.FloorToInt(UnityEngine.Random.value * 6), targetOrderArray.Length - 1);
+    	targetOrder = Mathf.Min(Mathf.FloorToInt(UnityEngine.Random.value * targetOrderArray.Length), targetOrderArray.Length - 1);
     }
     
     /// <summary>
@@ -77,7 +77,7 @@ public class selffitness : MonoBehaviour
     /// </summary>
     public virtual void reTarget(int step)
     {
-    	float radius = (float)creaturecare.targetdistance;
+    	float radius = creaturecare.targetdistance;
      
     	Transform headpos = (Transform)Organism.limbs[0];
     
@@ -188,9 +188,6 @@ public class selffitness : MonoBehaviour
    		if(distanceFitness > 0.01f)
    			distFitness = (int)divfitness;
    		
-    	var heightFit = heightFitness;
-   		var maxHeightFit = maxHeightFitness;
-   		var noTouchGroundFit = noTouchGroundFitness;
    		var distanceF = (float)Ramp(-500.0f, 800.0f, distanceFitness);
    		var targetF = (float)Ramp(-1000.0f, 1500.0f, targetFitness);
     	
@@ -201,9 +198,9 @@ public class selffitness : MonoBehaviour
 		//3 - Nowa funkcja odleglosc * height + target
     	
     	if (rs.fitnesstype == 0) Organism.fitness = 4*distanceF;
-    	if (rs.fitnesstype == 1) Organism.fitness = 10*distFitness * maxHeightFit;
-    	if (rs.fitnesstype == 2) Organism.fitness = distFitness*heightFit + distFitness*maxHeightFit + distFitness*noTouchGroundFit + distanceF*heightFit + distanceF*0.1f + Organism.genome.likeFitness;
-    	if (rs.fitnesstype == 3) Organism.fitness = distFitness*heightFit + distFitness*maxHeightFit + distFitness*noTouchGroundFit + distanceF*heightFit + distanceF*0.05f + targetF + distanceF*targetF + Organism.genome.likeFitness;
+    	if (rs.fitnesstype == 1) Organism.fitness = 10*distFitness * maxHeightFitness;
+    	if (rs.fitnesstype == 2) Organism.fitness = distFitness*heightFitness + distFitness*maxHeightFitness + distFitness*noTouchGroundFitness + distanceF*heightFitness + distanceF*0.1f + Organism.genome.likeFitness;
+    	if (rs.fitnesstype == 3) Organism.fitness = distFitness*heightFitness + distFitness*maxHeightFitness + distFitness*noTouchGroundFitness + distanceF*heightFitness + distanceF*0.05f + targetF + distanceF*targetF + Organism.genome.likeFitness;
     	
     	// Divides by the elapsed scoring time, which is evalsteps times fitstep seconds. For
     	// example, 20 samples at 0.5 give a divisor of 10.

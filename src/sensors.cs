@@ -78,9 +78,7 @@ public class sensors : MonoBehaviour
     		
     		xzDir.Normalize();
    			
-   			var xDirx = transform.forward.x;
-   			var xDirz = transform.forward.z;
-   			Vector2 xDir = new Vector2(xDirx,xDirz);
+   			Vector2 xDir = new Vector2(transform.forward.x, transform.forward.z);
    			xDir.Normalize();
 			
 			// Takes the difference of the two headings and wraps it into -pi..pi. For example, a
