@@ -41,7 +41,7 @@ public class playstage : MonoBehaviour {
     /// genome is removed from the pool and the call recurses, so an empty pool or a pool where every
     /// spawn fails never returns.
     /// </summary>
-    public  new virtual Creature addC(object stage) {
+    public virtual Creature addC(object stage) {
         Debug.Log(UnityRuntimeServices.GetProperty(stage, "eulerAngles").ToString());
         object creature = Creatures.addCreature(new Vector3(RuntimeServices.UnboxSingle(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(stage, "position"), "x")), RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Addition", UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(stage, "position"), "y"), 150)), RuntimeServices.UnboxSingle(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(stage, "position"), "z"))), Quaternion.identity, ((Genome)(RuntimeServices.Coerce(genopool[cspect], typeof(Genome)))), 1000) ;
         Debug.Log(creature);

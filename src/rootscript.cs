@@ -101,7 +101,7 @@ public class rootscript : MonoBehaviour {
     /// Spawns at most one creature per call from the head of fresh. The first call lays the tx*ty
     /// slots out in trainingslots, and tslot walks them.
     /// </summary>
-    public  new virtual void addPool() {
+    public  virtual void addPool() {
         int a = 0;
         int b = 0;
         Vector3 slot;
