@@ -38,17 +38,17 @@ public class FrameCounter : MonoBehaviour
         frames = checked(frames + 1);
         if (!(timeleft > 0f))
         {
-            AverageFps = accum / (float)frames;
+            AverageFps = accum / frames;
             timeleft = updateInterval;
             // The first 5 seconds are ignored because startup frame times are not representative.
             if (!(Time.time <= 5f))
             {
                 // Above 65 fps the cap rises by 1 up to maxpopulationtotal; below 45 it falls by
                 // 1, never below 10.
-                if (accum / (float)frames > 65f && rs.maxpopulation < rs.maxpopulationtotal)
+                if (accum / frames > 65f && rs.maxpopulation < rs.maxpopulationtotal)
                     rs.maxpopulation = checked(rs.maxpopulation + 1);
 
-                if (accum / (float)frames < 45f)
+                if (accum / frames < 45f)
                     rs.maxpopulation = checked(rs.maxpopulation - 1);
 
                 if (rs.maxpopulation < 10)

@@ -88,7 +88,7 @@ public partial class GenomeEvolver : MonoBehaviour, UnityScript.Scripting.IEvalu
     public static Genome fromSGenome(object sgenome){
         GenomeEvolver.GenomeParseContext context = new GenomeEvolver.GenomeParseContext(GenomeEvolver.StaticEvaluationDomainProvider.Instance);
         context.sgenome = sgenome;
-        context.parsedData = UnityScript.Scripting.Evaluator.Eval((UnityScript.Scripting.EvaluationContext)context, (string)(Boo.Lang.Runtime.RuntimeServices.Coerce(context.sgenome, typeof(string))));
+        context.parsedData = UnityScript.Scripting.Evaluator.Eval(context, (string)(Boo.Lang.Runtime.RuntimeServices.Coerce(context.sgenome, typeof(string))));
         context.genome = new Genome();
         context.genome.fitness = Boo.Lang.Runtime.RuntimeServices.UnboxSingle(Boo.Lang.Runtime.RuntimeServices.GetSlice(context.parsedData, string.Empty, new object[] {0}));
         context.genome.likeFitness = Boo.Lang.Runtime.RuntimeServices.UnboxSingle(Boo.Lang.Runtime.RuntimeServices.GetSlice(context.parsedData, string.Empty, new object[] {1}));
@@ -194,7 +194,7 @@ public partial class GenomeEvolver : MonoBehaviour, UnityScript.Scripting.IEvalu
     }
     public static void GetRandomBrain(object genome){
         int i = 0;
-        Array inputslist = (Array)null;
+        Array inputslist = null;
         float neuroncount = UnityEngine.Random.value * MAXINITNEURONSBRAIN + 3;
         float linkcount = UnityEngine.Random.value * MAXINITLINKSBRAIN + 3;
         for(i = 0; i < neuroncount; ++i) {
@@ -464,9 +464,9 @@ public partial class GenomeEvolver : MonoBehaviour, UnityScript.Scripting.IEvalu
             float minsize = 0.08f;
             float maxsize = 3.0f;
             if(limb.limbtype == 0) minsize = 0.15f;
-            limb.scale.x = ((float)(MaybeMutateFloatBounded(limb.scale.x, Boo.Lang.Runtime.RuntimeServices.UnboxSingle(prob), minsize, maxsize, 0.2f)));
-            limb.scale.y = ((float)(MaybeMutateFloatBounded(limb.scale.y, Boo.Lang.Runtime.RuntimeServices.UnboxSingle(prob), minsize, maxsize, 0.2f)));
-            limb.scale.z = ((float)(MaybeMutateFloatBounded(limb.scale.z, Boo.Lang.Runtime.RuntimeServices.UnboxSingle(prob), minsize, maxsize, 0.2f)));
+            limb.scale.x = MaybeMutateFloatBounded(limb.scale.x, Boo.Lang.Runtime.RuntimeServices.UnboxSingle(prob), minsize, maxsize, 0.2f);
+            limb.scale.y = MaybeMutateFloatBounded(limb.scale.y, Boo.Lang.Runtime.RuntimeServices.UnboxSingle(prob), minsize, maxsize, 0.2f);
+            limb.scale.z = MaybeMutateFloatBounded(limb.scale.z, Boo.Lang.Runtime.RuntimeServices.UnboxSingle(prob), minsize, maxsize, 0.2f);
             if(Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_LessThan", UnityEngine.Random.value, prob))){ 
                 GenomeLimb rl = ((GenomeLimb)(Boo.Lang.Runtime.RuntimeServices.Coerce(limbs[UnityEngine.Random.Range(0, limbs.length)], typeof(GenomeLimb))));
                 limb.scale.x = rl.scale.x;
@@ -474,10 +474,10 @@ public partial class GenomeEvolver : MonoBehaviour, UnityScript.Scripting.IEvalu
                 limb.scale.z = rl.scale.z;
             }
             if(limb.limbtype != 0) {
-                limb.jointmin = ((float)(MaybeMutateFloatBounded(limb.jointmin, Boo.Lang.Runtime.RuntimeServices.UnboxSingle(prob), -MAXLIMBANGLE, MAXLIMBANGLE, 30)));
-                limb.jointmax = ((float)(MaybeMutateFloatBounded(limb.jointmax, Boo.Lang.Runtime.RuntimeServices.UnboxSingle(prob), -MAXLIMBANGLE, MAXLIMBANGLE, 30)));
+                limb.jointmin = MaybeMutateFloatBounded(limb.jointmin, Boo.Lang.Runtime.RuntimeServices.UnboxSingle(prob), -MAXLIMBANGLE, MAXLIMBANGLE, 30);
+                limb.jointmax = MaybeMutateFloatBounded(limb.jointmax, Boo.Lang.Runtime.RuntimeServices.UnboxSingle(prob), -MAXLIMBANGLE, MAXLIMBANGLE, 30);
                 if(!(Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_LessThanOrEqual", limb.jointmin, limb.jointmax)))){
-                    limb.jointmin = ((float)((limb.jointmin + limb.jointmax) / 2.0f));
+                    limb.jointmin = (limb.jointmin + limb.jointmax) / 2.0f;
                     limb.jointmax = limb.jointmin;
                 }
                 limb.jointy = MaybeMutateFloatBounded(limb.jointy, Boo.Lang.Runtime.RuntimeServices.UnboxSingle(prob), 0, MAXLIMBANGLEY, 15);
@@ -509,13 +509,13 @@ public partial class GenomeEvolver : MonoBehaviour, UnityScript.Scripting.IEvalu
                 if(Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_LessThan", UnityEngine.Random.value, Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Division", context.mprob, context.limbs.length)))) { removeLimb(context.genome, context.limb); context.limbs.RemoveAt(context.limbIndex); continue; }
                 if(Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_LessThan", UnityEngine.Random.value, Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Division", Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Multiply", context.prob, 3), context.limbs.length)))) {
                     context.limbSource = context.limb.toString();
-                    context.limbData = ((object[])(Boo.Lang.Runtime.RuntimeServices.Coerce(UnityScript.Scripting.Evaluator.Eval((UnityScript.Scripting.EvaluationContext)context, context.limbSource), typeof(object[]))));
+                    context.limbData = ((object[])(Boo.Lang.Runtime.RuntimeServices.Coerce(UnityScript.Scripting.Evaluator.Eval(context, context.limbSource), typeof(object[]))));
                     context.limbcopy = fromSLimb(context.limbData, context.limb);
                     context.limb.limbs = new Array((System.Collections.IEnumerable)new GenomeLimb[]{context.limbcopy});
                 }
                 if(Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_LessThan", UnityEngine.Random.value, Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Division", Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Multiply", context.prob, 5), context.limbs.length)))) {
                     context.limbSource = context.limb.toString();
-                    context.limbData = ((object[])(Boo.Lang.Runtime.RuntimeServices.Coerce(UnityScript.Scripting.Evaluator.Eval((UnityScript.Scripting.EvaluationContext)context, context.limbSource), typeof(object[]))));
+                    context.limbData = ((object[])(Boo.Lang.Runtime.RuntimeServices.Coerce(UnityScript.Scripting.Evaluator.Eval(context, context.limbSource), typeof(object[]))));
                     context.limbcopy = fromSLimb(context.limbData, context.limb);
                     RandomizeParentPos(context.limbcopy);
                     context.plimb = context.limbs[UnityEngine.Random.Range(0, context.limbs.length)];
@@ -528,7 +528,7 @@ public partial class GenomeEvolver : MonoBehaviour, UnityScript.Scripting.IEvalu
     public static void neuralMutate(object genome, object prob){
         int i = 0;
         int j = 0;
-        Array freeinputs = (Array)null;
+        Array freeinputs = null;
         GenomeLink link = null;
         object mprob = prob;
         Array limbs = getLimbsAll(genome);
@@ -541,7 +541,7 @@ public partial class GenomeEvolver : MonoBehaviour, UnityScript.Scripting.IEvalu
                 UnityScript.Lang.UnityRuntimeServices.Update(neuron_enumerator, (object)neuron);
             }
             for(i = 0; i < neuron.inputscount; ++i) {
-                neuron.inputs[i] = ((float)(MaybeMutateFloat(neuron.inputs[i], Boo.Lang.Runtime.RuntimeServices.UnboxSingle(prob))));
+                neuron.inputs[i] = MaybeMutateFloat(neuron.inputs[i], Boo.Lang.Runtime.RuntimeServices.UnboxSingle(prob));
                 UnityScript.Lang.UnityRuntimeServices.Update(neuron_enumerator, (object)neuron);
             }
         }}
@@ -555,7 +555,7 @@ public partial class GenomeEvolver : MonoBehaviour, UnityScript.Scripting.IEvalu
         }
         for(i = Boo.Lang.Runtime.RuntimeServices.UnboxInt32(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Subtraction", UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(genome, "links"), "length"), 1)); i > -1; --i) {
             link = ((GenomeLink)(Boo.Lang.Runtime.RuntimeServices.Coerce(((object)Boo.Lang.Runtime.RuntimeServices.GetSlice(genome, "links", new object[] {((int)(i))})), typeof(GenomeLink))));
-            link.weight = ((float)(MaybeMutateFloat(link.weight, Boo.Lang.Runtime.RuntimeServices.UnboxSingle(prob))));
+            link.weight = MaybeMutateFloat(link.weight, Boo.Lang.Runtime.RuntimeServices.UnboxSingle(prob));
             mprob = prob;
             if(Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_GreaterThan", UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(genome, "links"), "length"), MAXLINKSBRAIN))) mprob = Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Multiply", prob, 5);
             if(Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_GreaterThan", UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(genome, "links"), "length"), MAXLINKSBRAIN * 2))) mprob = Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Multiply", prob, 150);
@@ -573,7 +573,7 @@ public partial class GenomeEvolver : MonoBehaviour, UnityScript.Scripting.IEvalu
         {
             limb = ((GenomeLimb)(Boo.Lang.Runtime.RuntimeServices.Coerce(limb_enumerator.Current, typeof(GenomeLimb))));
             for(i = 0; i < limb.inputscount; ++i) {
-                limb.inputs[i] = ((float)(MaybeMutateFloat(limb.inputs[i], Boo.Lang.Runtime.RuntimeServices.UnboxSingle(prob))));
+                limb.inputs[i] = MaybeMutateFloat(limb.inputs[i], Boo.Lang.Runtime.RuntimeServices.UnboxSingle(prob));
                 UnityScript.Lang.UnityRuntimeServices.Update(limb_enumerator, (object)limb);
             }
             j = (limb.links.length - 1);
@@ -581,7 +581,7 @@ public partial class GenomeEvolver : MonoBehaviour, UnityScript.Scripting.IEvalu
             for(; j > -1; --j) {
                 link = ((GenomeLink)(Boo.Lang.Runtime.RuntimeServices.Coerce(limb.links[j], typeof(GenomeLink))));
                 UnityScript.Lang.UnityRuntimeServices.Update(limb_enumerator, (object)limb);
-                link.weight = ((float)(MaybeMutateFloat(link.weight, Boo.Lang.Runtime.RuntimeServices.UnboxSingle(prob))));
+                link.weight = MaybeMutateFloat(link.weight, Boo.Lang.Runtime.RuntimeServices.UnboxSingle(prob));
                 if(Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_LessThan", UnityEngine.Random.value, Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Division", prob, limb.links.length)))) {
                     if(Boo.Lang.Runtime.RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.GetProperty(link, "outputdomain"), 0))
                         Boo.Lang.Runtime.RuntimeServices.SetSlice(((object)Boo.Lang.Runtime.RuntimeServices.GetSlice(genome, "neurons", new object[] {((int)(link.outputn))})), "inputsocc", new object[] {((int)(link.outputi)), ((int)(0))});

@@ -44,7 +44,7 @@ public class camerafollow : MonoBehaviour
         x = eulerAngles.y;
         y = eulerAngles.x;
         campos = GameObject.Find("camerapos");
-        if ((bool)(UnityEngine.Object)base.rigidbody)
+        if (base.rigidbody)
             base.rigidbody.freezeRotation = true;
     }
 
@@ -57,7 +57,7 @@ public class camerafollow : MonoBehaviour
     /// </summary>
     public virtual void LateUpdate()
     {
-        if ((bool)(UnityEngine.Object)target)
+        if (target)
         {
             // Horizontal orbit speed scales with distance, so the angular step shrinks as the
             // camera backs away.

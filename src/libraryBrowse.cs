@@ -115,7 +115,7 @@ public class libraryBrowse : MonoBehaviour
                 break;
             case 0:
                 cspect = checked(cspect - 1);
-                if ((Object)activeCreature.brain != null)
+                if (activeCreature.brain != null)
                 {
                     CreatureCare.killCreature(activeCreature);
                 }
@@ -129,7 +129,7 @@ public class libraryBrowse : MonoBehaviour
                 break;
             case 1:
                 cspect = checked(cspect + 1);
-                if ((Object)activeCreature.brain != null)
+                if (activeCreature.brain != null)
                 {
                     CreatureCare.killCreature(activeCreature);
                 }
@@ -173,7 +173,7 @@ public class libraryBrowse : MonoBehaviour
                     break;
                 }
             case 4:
-                if ((Object)activeCreature.brain != null)
+                if (activeCreature.brain != null)
                 {
                     genopool.RemoveAt((cspect));
                     CreatureCare.killCreature((activeCreature));
@@ -198,7 +198,7 @@ public class libraryBrowse : MonoBehaviour
                 GenomeSaver.saveChanges(genopool);
                 break;
             case 6:
-                if ((Object)activeCreature.brain != null)
+                if (activeCreature.brain != null)
                 {
                     CreatureCare.killCreature(activeCreature);
                 }

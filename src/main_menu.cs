@@ -112,11 +112,11 @@ public class main_menu : MonoBehaviour
         int left = checked(Screen.width / 2 - 200);
         int row = 0;
         GUI.Box(new Rect(10, 10, (Screen.width - 20), (Screen.height - 20)), "Training settings");
-        cont = GUI.Toggle(new Rect(left, checked(top + rowheight * row), (float)200, (float)30), cont, "Continue in previous training");
+        cont = GUI.Toggle(new Rect(left, checked(top + rowheight * row), 200, 30), cont, "Continue in previous training");
         row = checked(row + 1);
-        enableTopo = GUI.Toggle(new Rect(left, checked(top + rowheight * row), (float)200, (float)30), enableTopo, "Enable topological mutations");
+        enableTopo = GUI.Toggle(new Rect(left, checked(top + rowheight * row), 200, 30), enableTopo, "Enable topological mutations");
         row = checked(row + 1);
-        enableGenerations = GUI.Toggle(new Rect(left, checked(top + rowheight * row), (float)500, (float)30), enableGenerations, "Enable evolution in generations (otherwise the evolution is progressive)");
+        enableGenerations = GUI.Toggle(new Rect(left, checked(top + rowheight * row), 500, 30), enableGenerations, "Enable evolution in generations (otherwise the evolution is progressive)");
         row = checked(row + 1);
         genopoolsize = RuntimeServices.UnboxInt32(mySlider(left, checked(top + rowheight * row), (float)200, genopoolsize, 10, 300, "genofond size"));
         row = checked(row + 1);
@@ -124,7 +124,7 @@ public class main_menu : MonoBehaviour
         row = checked(row + 1);
         maxpopulationtotal = RuntimeServices.UnboxInt32(mySlider(left, checked(top + rowheight * row), (float)200, maxpopulationtotal, 5, 120, "maximum population"));
         row = checked(row + 1);
-        defineLegs = GUI.Toggle(new Rect(left, checked(top + rowheight * row), (float)200, (float)30), defineLegs, "Define initial limbs");
+        defineLegs = GUI.Toggle(new Rect(left, checked(top + rowheight * row), 200, 30), defineLegs, "Define initial limbs");
         if (defineLegs)
         {
             row = checked(row + 1);
@@ -141,10 +141,10 @@ public class main_menu : MonoBehaviour
             menucontext = "start";
         }
         row = checked(row + 1);
-        GUI.Label(new Rect(left, checked(top + rowheight * row), (float)300, (float)30), "type of training function (fitness function):");
+        GUI.Label(new Rect(left, checked(top + rowheight * row), 300, 30), "type of training function (fitness function):");
         row = checked(row + 1);
         // fitnessType is the index into fitnessTypes, so order there is the stored value.
-        fitnessType = GUI.SelectionGrid(new Rect(left, checked(top + rowheight * row), (float)400, (float)20), fitnessType, fitnessTypes, 4);
+        fitnessType = GUI.SelectionGrid(new Rect(left, checked(top + rowheight * row), 400, 20), fitnessType, fitnessTypes, 4);
     }
     public virtual void startMenu()
     {

@@ -84,15 +84,15 @@ public class rootscript : MonoBehaviour {
 
         // presentChampion repeats every evaltime+5 seconds, so one champion run of evaltime can
         // end before the next one is spawned.
-        InvokeRepeating("spectActive", ((float)(3)), 0.4f) ;
-        InvokeRepeating("keepPopulation", ((float)(2)), 0.25f) ;
-        InvokeRepeating("presentChampion", ((float)(15)), ((float)((evaltime+5)))) ;
+        InvokeRepeating("spectActive", 3, 0.4f) ;
+        InvokeRepeating("keepPopulation", 2, 0.25f) ;
+        InvokeRepeating("presentChampion", 15, evaltime+5) ;
         // Only one breeding scheme runs, chosen once here; changing genapproach later does not
         // switch the timer.
         if (genapproach) {
-            InvokeRepeating("caregenerations", ((float)(0)), 0.25f) ;
+            InvokeRepeating("caregenerations", 0, 0.25f) ;
         }else{
-            InvokeRepeating("carecontinuous", ((float)(0)), 0.4f) ;
+            InvokeRepeating("carecontinuous", 0, 0.4f) ;
         }
 
     }
