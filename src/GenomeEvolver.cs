@@ -17,7 +17,7 @@ public partial class GenomeEvolver : MonoBehaviour, UnityScript.Scripting.IEvalu
     public static float MPROB = 2.0f;
     public static float MAXLIMBANGLE = 60.0f;
     public static float MAXLIMBANGLEY = 30.0f;
-    public static object[][] neurontypes = new object[][]{new object[]{"sum", 2},new object[]{"product", 2},new object[]{"divide", 2},new object[]{"sum-threshold", 3},new object[]{"greater-than", 2},new object[]{"sign-of", 1},new object[]{"min", 2},new object[]{" max", 2},new object[]{"abs", 1},new object[]{"interpolate", 3},new object[]{"sin", 1},new object[]{"cos", 1},new object[]{"atan", 1},new object[]{"sigmoid", 2},new object[]{"smooth", 2},new object[]{"memory", 2},new object[]{"oscillate-wave", 1},new object[]{"oscillate-saw", 1}};
+    public static object[][] neurontypes = new object[][]{new object[]{"sum", 2},new object[]{"product", 2},new object[]{"divide", 2},new object[]{"sum-threshold", 3},new object[]{"greater-than", 2},new object[]{"sign-of", 1},new object[]{"min", 2},new object[]{"max", 2},new object[]{"abs", 1},new object[]{"interpolate", 3},new object[]{"sin", 1},new object[]{"cos", 1},new object[]{"atan", 1},new object[]{"sigmoid", 2},new object[]{"smooth", 2},new object[]{"memory", 2},new object[]{"oscillate-wave", 1},new object[]{"oscillate-saw", 1}};
     /** Arrays */
     public static UnityEngine.Vector3 artov(float[] a){
         return new UnityEngine.Vector3(a[0], a[1], a[2]);

@@ -44,9 +44,8 @@ public class test : MonoBehaviour
     	firstBone.Translate(v1);
     	
     	Rigidbody rb = transform.rigidbody;
-    	HingeJoint f = null;
-    	f = firstBone.GetComponent<HingeJoint>();
-    	f.connectedBody = rb;
+    	HingeJoint joint = firstBone.GetComponent<HingeJoint>();
+    	joint.connectedBody = rb;
     	
     	var lv = new Vector3(0,-0.5f,0);
     	// The second bone starts half the first bone's length along the first bone's negative y
@@ -63,8 +62,8 @@ public class test : MonoBehaviour
     	secondBone.Translate(v1);
     	
     	rb = firstBone.rigidbody;
-    	f = secondBone.GetComponent<HingeJoint>();
-    	f.connectedBody = rb;
+    	joint = secondBone.GetComponent<HingeJoint>();
+    	joint.connectedBody = rb;
     }
 	
   	public virtual void Update()
