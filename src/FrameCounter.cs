@@ -45,10 +45,10 @@ public class FrameCounter : MonoBehaviour
             {
                 // Above 65 fps the cap rises by 1 up to maxpopulationtotal; below 45 it falls by
                 // 1, never below 10.
-                if (accum / frames > 65f && rs.maxpopulation < rs.maxpopulationtotal)
+                if (AverageFps > 65f && rs.maxpopulation < rs.maxpopulationtotal)
                     rs.maxpopulation = checked(rs.maxpopulation + 1);
 
-                if (accum / frames < 45f)
+                if (AverageFps < 45f)
                     rs.maxpopulation = checked(rs.maxpopulation - 1);
 
                 if (rs.maxpopulation < 10)
